@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class FOGCue : MonoBehaviour {
+
+	void Start () {
+
+	}
+
+	void Update () {
+
+	}
+}

@@ -1,0 +1,53 @@
+using UnityEngine;
+
+public class KeepBallOnTable : MonoBehaviour {
+
+	public Renderer TableBoundsMesh;
+	private Bounds Table;
+
+	// Use this for initialization
+	void Start () {
+		// The table bounds are captured once, so moving the table later is not tracked.
+		Table = TableBoundsMesh.bounds;
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		foreach (BallController ballController in InGameScreen.cueController.ballControllers)
+		{
+			if (ballController.ballIsOut)
+			{
+				continue;
+			}
+			Bounds ball = ballController.gameObject.GetComponent<Renderer>().bounds;
+			Vector3 left = ball.min;
+			Vector3 right = new Vector3(ball.max.x, ball.min.y, ball.max.z);
+			// Only x and z are checked. Height is ignored, so a ball above the table still counts
+			// as on it.
+			bool ow = ball.min.x >= Table.min.x && ball.min.z >= Table.min.z;
+			bool ey = ball.max.x <= Table.max.x && ball.max.z <= Table.max.z;
+			if (!ow || !ey)
+			{
+				Debug.Log ("Ball "+ballController.id+" is not on the table!");
+				// Sends the ball back to its initial position and stops its movement.
+				ballController.gameObject.transform.position = ballController.initialPosition;
+				ballController.gameObject.GetComponent<Rigidbody>().velocity = Vector3.zero;
+				ballController.gameObject.GetComponent<Rigidbody>().angularVelocity = Vector3.zero;
+
+				// Without a server controller the whole Update returns, so balls after this one
+				// are not checked this frame.
+				if (!ServerController.serverController)
+					return;
+				// Only the player whose turn it is loses the turn and gives ball in hand.
+				if (ServerController.serverController.isMyQueue)
+				{
+					InGameScreen.cueController.gameManager.needToChangeQueue = true;
+					InGameScreen.cueController.gameManager.needToForceChangeQueue = true;
+					InGameScreen.cueController.gameManager.setMoveInTable = true;
+					InGameScreen.cueController.gameManager.gameInfoErrorText = "caused a ball to fly off the table";
+					InGameScreen.cueController.gameManager.mainBallIsOut = true;
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,48 @@
+using System.Collections.Generic;
+using Photon;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public class LoadingScreen : MonoBehaviour
+{
+    public string[] loadingText;
+    public Text textmesh;
+    public GameObject loadingTexture;
+    /// <summary>
+    /// Static, so the level load starts only once per run, even if this screen is created again.
+    /// </summary>
+    public static bool flag = false;
+    private float timer;
+
+    void Start()
+    {
+            Debug.Log("Started");
+    }
+
+    System.Collections.IEnumerator Load()
+    {
+        Debug.Log("Starting Load...");
+        // Loads the scene with build index 1.
+        AsyncOperation async = Application.LoadLevelAsync(1);
+        yield return async;
+        Debug.Log("Loading complete");
+    }
+
+    void Update()
+    {
+        if (!flag)
+        {
+            Debug.Log("Flag has not been set");
+            flag = true;
+            Debug.Log("Flag has been set");
+            StartCoroutine(Load());
+        }
+        timer += Time.deltaTime;
+        // Shows one message per second and holds the last one once the seconds outrun the array.
+        if ((int) timer <= loadingText.Length - 1)
+        {
+            textmesh.text = loadingText[(int)timer];
+        }
+    }
+}

@@ -1,0 +1,95 @@
+using MG.Enums;
+using MG.Events;
+using MG.Utils;
+
+using UnityEngine;
+using UnityEngine.UI;
+
+using System.Collections;
+
+/// <summary>
+/// Button showing an in-house cross-promotion banner, with analytics on display and click.
+/// </summary>
+public class MGAdButton : MonoBehaviour
+{
+	[SerializeField]
+	protected Image AdvertTexture;
+	
+	private string adURL = string.Empty;
+
+	void OnEnable()
+	{
+		StartCoroutine ("Enable");
+	}
+
+    IEnumerator Enable()
+    {
+        // Waits for Global and the MoreGamers singleton to exist before subscribing and requesting
+        // a banner.
+        while (!Global.myInstance)
+            yield return null;
+        while (!Singleton<MoreGamers>.Instance)
+            yield return null;
+
+        Debug.Log("Enabling MG ad");
+        
+        MoreGamers.OnBannerReceived += OnBannerReceivedHandler;
+        Singleton<MoreGamers>.Instance.banner(BannerSize.L);
+        if(!AdvertTexture)
+            AdvertTexture = GetComponent<Image>();
+        StartCoroutine(Global.LoadInterstitial(1));
+
+        if(Global.myInstance)
+        {
+
+            // With no cached ad the default texture is used; the rect always uses the default
+            // texture's size, so a cached ad of another size is cropped to it.
+            AdvertTexture.sprite = Sprite.Create(Global.getAdInfo() != null ? Global.getAdInfo().Image : (Global.myInstance.defaultAd), new Rect(0,0,Global.myInstance.defaultAd.width,Global.myInstance.defaultAd.height), new Vector2(0, 0), 0.25f);
+            adURL = Global.getAdInfo() != null ? Global.getAdInfo().ClickURL : string.Empty;
+        }
+    }
+	
+	private void OnBannerReceivedHandler(object sender, EventBannerArgs args)
+	{
+		// The handler is static-event wide and fires for every subscribed button; only the object
+		// named "MG Ad" reacts, and the null check skips destroyed instances.
+		if (this != null && gameObject.name == "MG Ad")
+        {
+			adURL = args.ClickURL;
+			AdvertTexture.sprite = Sprite.Create(args.Image, new Rect(0,0, args.Image.width, args.Image.height), new Vector2(0, 0), 0.25f);
+            
+            Texture2D t1 = args.Image;
+            Texture2D t2 = args.Image;
+            // t1 and t2 are the same texture, so Shown is false only when the banner is the
+            // default ad.
+            bool Shown = (t2 == t1) && t2 != Global.myInstance.defaultAd;
+
+
+            Sprite s = Sprite.Create(t1, new Rect(0, 0, t1.width, t1.height), new Vector2(0, 0), 0.25f);
+            AdvertTexture.sprite = s;
+            if (!Shown)
+            {
+                print("Has not been shown before");
+                Analytics.gua.sendEventHit((Global.myInstance.Game != string.Empty ? "(" + Global.myInstance.Game + ") " : string.Empty) + "InternalAds", "AdShown", adURL, Global.level < 1 ? Application.loadedLevel + Global.level : Global.level);
+                Shown = true;
+            }
+        }
+	}
+
+    /// <summary>
+    /// Opens the cached ad's link when there is one, otherwise the more-games page.
+    /// </summary>
+    public void AdClicked()
+    {
+        StartCoroutine(Global.LoadInterstitial(1));
+        if (Global.getAdInfo() != null)
+        {
+            Application.OpenURL(Global.getAdInfo().ClickURL);
+            Analytics.gua.sendEventHit((Global.myInstance.Game != string.Empty ? "(" + Global.myInstance.Game + ") " : string.Empty) + "InternalAds", "AdClicked", adURL, Global.level < 1 ? Application.loadedLevel + Global.level : Global.level);
+        }
+        else
+        {
+            Global.moreGames();
+        }
+    }
+}
