@@ -1,0 +1,177 @@
+// Stands in for Unity's textures (real pixels, PNG through BigGustave), sprites, materials, fonts and Resources.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+	public enum FilterMode { Point, Bilinear, Trilinear }
+	public enum TextureWrapMode { Repeat, Clamp }
+
+	public class Texture : Object
+	{
+		public virtual int width { get { return 0; } }
+		public virtual int height { get { return 0; } }
+		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
+		public TextureWrapMode wrapMode { get; set; }
+	}
+
+	public class Texture2D : Texture
+	{
+		int w, h;
+		Color[] pixels;
+
+		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
+		{
+			this.format = format;
+			Resize(width, height);
+		}
+
+		public TextureFormat format { get; private set; }
+		public override int width { get { return w; } }
+		public override int height { get { return h; } }
+
+		public bool Resize(int width, int height)
+		{
+			w = width;
+			h = height;
+			pixels = new Color[w * h];
+			Array.Fill(pixels, Color.white);
+			return true;
+		}
+
+		internal override Object CloneAsset()
+		{
+			Texture2D copy = (Texture2D)MemberwiseClone();
+			copy.pixels = (Color[])pixels.Clone();
+			return copy;
+		}
+
+		// Rows from the bottom, as in Unity.
+		public Color[] GetPixels() { return (Color[])pixels.Clone(); }
+		public Color32[] GetPixels32() { return Array.ConvertAll(pixels, c => (Color32)c); }
+		public Color GetPixel(int x, int y) { return pixels[Mathf.Clamp(y, 0, h - 1) * w + Mathf.Clamp(x, 0, w - 1)]; }
+		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < w && y < h) pixels[y * w + x] = color; }
+		public void SetPixels(Color[] colors)
+		{
+			if (colors.Length < w * h) throw new ArgumentException("Texture2D.SetPixels: size of data to be filled was larger than the size of data available");
+			Array.Copy(colors, pixels, w * h);
+		}
+		public void SetPixels32(Color32[] colors) { SetPixels(Array.ConvertAll(colors, c => (Color)c)); }
+		public void Apply() { }
+		public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
+
+		// The screen is blank: the area read comes out black.
+		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
+		{
+			for (int y = 0; y < (int)source.height; y++)
+				for (int x = 0; x < (int)source.width; x++) SetPixel(destX + x, destY + y, Color.black);
+		}
+
+		public byte[] EncodeToPNG()
+		{
+			BigGustave.PngBuilder png = BigGustave.PngBuilder.Create(w, h, true);
+			for (int y = 0; y < h; y++)
+				for (int x = 0; x < w; x++)
+				{
+					Color32 c = pixels[y * w + x];
+					png.SetPixel(new BigGustave.Pixel(c.r, c.g, c.b, c.a, false), x, h - 1 - y);
+				}
+			return png.Save();
+		}
+
+		// Takes the PNG's own size.
+		public bool LoadImage(byte[] data)
+		{
+			BigGustave.Png png;
+			try { png = BigGustave.Png.Open(data); }
+			catch { return false; }
+			Resize(png.Width, png.Height);
+			for (int y = 0; y < h; y++)
+				for (int x = 0; x < w; x++)
+				{
+					BigGustave.Pixel p = png.GetPixel(x, h - 1 - y);
+					pixels[y * w + x] = new Color32(p.R, p.G, p.B, p.A);
+				}
+			return true;
+		}
+	}
+
+	public sealed class Sprite : Object
+	{
+		public Texture2D texture { get; private set; }
+		public Rect rect { get; private set; }
+		public Vector2 pivot { get; private set; }
+		public float pixelsPerUnit { get; private set; }
+
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100)
+		{
+			return new Sprite { texture = texture, rect = rect, pivot = Vector2.Scale(pivot, rect.size), pixelsPerUnit = pixelsPerUnit, name = texture ? texture.name : string.Empty };
+		}
+	}
+
+	public class Shader : Object
+	{
+		public static Shader Find(string name) { return new Shader { name = name }; }
+	}
+
+	public class Material : Object
+	{
+		readonly Dictionary<string, object> properties = new Dictionary<string, object>();
+		public Shader shader { get; set; }
+		public Material(Shader shader) { this.shader = shader; }
+		public Material(Material source)
+		{
+			name = source.name;
+			shader = source.shader;
+			properties = new Dictionary<string, object>(source.properties);
+		}
+		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
+		public bool HasProperty(string propertyName) { return properties.ContainsKey(propertyName); }
+		public void SetColor(string propertyName, Color value) { properties[propertyName] = value; }
+		public Color GetColor(string propertyName) { return properties.TryGetValue(propertyName, out object v) ? (Color)v : Color.white; }
+		public void SetFloat(string propertyName, float value) { properties[propertyName] = value; }
+		public float GetFloat(string propertyName) { return properties.TryGetValue(propertyName, out object v) ? (float)v : 0; }
+		public void SetTexture(string propertyName, Texture value) { properties[propertyName] = value; }
+		public Texture GetTexture(string propertyName) { return properties.TryGetValue(propertyName, out object v) ? (Texture)v : null; }
+		internal override Object CloneAsset() { return new Material(this); }
+	}
+
+	public class Font : Object
+	{
+		public Font() { }
+		public Font(string name) { this.name = name; }
+	}
+
+	public class TextAsset : Object
+	{
+		public TextAsset(string text) { this.text = text; }
+		public string text { get; private set; }
+		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
+		public override string ToString() { return text; }
+	}
+
+	// Text assets come from Resources/NAME.txt beside the program; a material is a blank placeholder.
+	public static class Resources
+	{
+		static readonly Dictionary<string, Material> materials = new Dictionary<string, Material>();
+
+		public static Object Load(string path) { return Load(path, typeof(Object)); }
+		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			if (systemTypeInstance == typeof(Material))
+			{
+				if (!materials.TryGetValue(path, out Material m)) materials[path] = m = new Material((Shader)null) { name = path };
+				return m;
+			}
+			string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".txt");
+			if (systemTypeInstance.IsAssignableFrom(typeof(TextAsset)) && File.Exists(file))
+				return new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
+			return null;
+		}
+	}
+}

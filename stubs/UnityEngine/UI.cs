@@ -1,0 +1,273 @@
+// Stands in for UnityEngine.Events and UnityEngine.UI (uGUI): component state and events, nothing drawn.
+using System;
+using System.Collections.Generic;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+	public delegate void UnityAction<T0>(T0 arg0);
+
+	[Serializable]
+	public abstract class UnityEventBase
+	{
+		internal List<Delegate> calls = new List<Delegate>();
+
+		public void RemoveAllListeners() { calls.Clear(); }
+
+		// A copy for Instantiate: listeners on objects of the cloned tree go to their copies.
+		internal UnityEventBase Copy(Dictionary<object, object> map)
+		{
+			UnityEventBase copy = (UnityEventBase)MemberwiseClone();
+			copy.calls = calls.ConvertAll(d => d.Target != null && map.TryGetValue(d.Target, out object target) ? Delegate.CreateDelegate(d.GetType(), target, d.Method) : d);
+			return copy;
+		}
+	}
+
+	[Serializable]
+	public class UnityEvent : UnityEventBase
+	{
+		public void AddListener(UnityAction call) { calls.Add(call); }
+		public void RemoveListener(UnityAction call) { calls.Remove(call); }
+		public void Invoke() { foreach (UnityAction call in calls.ToArray()) call(); }
+	}
+
+	[Serializable]
+	public class UnityEvent<T0> : UnityEventBase
+	{
+		public void AddListener(UnityAction<T0> call) { calls.Add(call); }
+		public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
+		public void Invoke(T0 arg0) { foreach (UnityAction<T0> call in calls.ToArray()) call(arg0); }
+	}
+}
+
+namespace UnityEngine.UI
+{
+	using UnityEngine.Events;
+
+	public class Graphic : UIBehaviour
+	{
+		public Color color { get; set; } = Color.white;
+		public bool raycastTarget { get; set; } = true;
+		public Material material { get; set; }
+		public RectTransform rectTransform { get { return gameObject.MakeRect(); } }
+		public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { color = new Color(color.r, color.g, color.b, alpha); }
+		internal override void OnAttach() { gameObject.MakeRect(); }
+	}
+
+	public class MaskableGraphic : Graphic { }
+
+	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+
+	public class Text : MaskableGraphic
+	{
+		public string text { get; set; } = string.Empty;
+		public Font font { get; set; }
+		public int fontSize { get; set; } = 14;
+		public FontStyle fontStyle { get; set; }
+		public bool supportRichText { get; set; } = true;
+		public bool resizeTextForBestFit { get; set; }
+	}
+
+	public class Image : MaskableGraphic
+	{
+		public enum Type { Simple, Sliced, Tiled, Filled }
+		public Sprite sprite { get; set; }
+		public Sprite overrideSprite { get { return sprite; } set { sprite = value; } }
+		public Type type { get; set; }
+		public float fillAmount { get; set; } = 1;
+		public bool preserveAspect { get; set; }
+		public void SetNativeSize() { }
+	}
+
+	public class RawImage : MaskableGraphic
+	{
+		public Texture texture { get; set; }
+		public Rect uvRect { get; set; } = new Rect(0, 0, 1, 1);
+	}
+
+	public struct ColorBlock
+	{
+		public Color normalColor { get; set; }
+		public Color highlightedColor { get; set; }
+		public Color pressedColor { get; set; }
+		public Color disabledColor { get; set; }
+		public float colorMultiplier { get; set; }
+		public float fadeDuration { get; set; }
+		public static ColorBlock defaultColorBlock
+		{
+			get
+			{
+				return new ColorBlock
+				{
+					normalColor = Color.white,
+					highlightedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f, 1),
+					pressedColor = new Color(0.78431374f, 0.78431374f, 0.78431374f, 1),
+					disabledColor = new Color(0.78431374f, 0.78431374f, 0.78431374f, 0.5019608f),
+					colorMultiplier = 1,
+					fadeDuration = 0.1f
+				};
+			}
+		}
+	}
+
+	public struct SpriteState
+	{
+		public Sprite highlightedSprite { get; set; }
+		public Sprite pressedSprite { get; set; }
+		public Sprite disabledSprite { get; set; }
+	}
+
+	public class Selectable : UIBehaviour
+	{
+		public bool interactable { get; set; } = true;
+		public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
+		public SpriteState spriteState { get; set; }
+		public Graphic targetGraphic { get; set; }
+		public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
+		public virtual bool IsInteractable() { return interactable; }
+		public void Select() { }
+	}
+
+	public class Button : Selectable, IPointerClickHandler
+	{
+		[Serializable]
+		public class ButtonClickedEvent : UnityEvent { }
+
+		public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+
+		public virtual void OnPointerClick(PointerEventData eventData)
+		{
+			if (IsActive() && IsInteractable()) onClick.Invoke();
+		}
+	}
+
+	public class Toggle : Selectable, IPointerClickHandler
+	{
+		[Serializable]
+		public class ToggleEvent : UnityEvent<bool> { }
+
+		bool on;
+		public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
+		public bool isOn
+		{
+			get { return on; }
+			set
+			{
+				if (on == value) return;
+				on = value;
+				onValueChanged.Invoke(on);
+			}
+		}
+
+		public virtual void OnPointerClick(PointerEventData eventData)
+		{
+			if (IsActive() && IsInteractable()) isOn = !isOn;
+		}
+	}
+
+	public class Slider : Selectable
+	{
+		[Serializable]
+		public class SliderEvent : UnityEvent<float> { }
+
+		public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
+
+		float min, max = 1, current;
+		bool whole;
+
+		public SliderEvent onValueChanged { get; set; } = new SliderEvent();
+		public Direction direction { get; set; }
+		public RectTransform fillRect { get; set; }
+		public RectTransform handleRect { get; set; }
+		public float minValue { get { return min; } set { min = value; Set(current); } }
+		public float maxValue { get { return max; } set { max = value; Set(current); } }
+		public bool wholeNumbers { get { return whole; } set { whole = value; Set(current); } }
+		public float value { get { return whole ? Mathf.Round(current) : current; } set { Set(value); } }
+		public float normalizedValue { get { return Mathf.InverseLerp(min, max, value); } set { Set(Mathf.Lerp(min, max, value)); } }
+
+		// Clamped to min..max, rounded for whole numbers; onValueChanged only on a change.
+		void Set(float input)
+		{
+			float v = Mathf.Clamp(input, min, max);
+			if (whole) v = Mathf.Round(v);
+			if (v == current) return;
+			current = v;
+			onValueChanged.Invoke(v);
+		}
+	}
+
+	public class Scrollbar : Selectable
+	{
+		[Serializable]
+		public class ScrollEvent : UnityEvent<float> { }
+
+		float current;
+		public ScrollEvent onValueChanged { get; set; } = new ScrollEvent();
+		public float size { get; set; } = 0.2f;
+		public int numberOfSteps { get; set; }
+		public float value
+		{
+			get { return current; }
+			set
+			{
+				float v = Mathf.Clamp01(value);
+				if (v == current) return;
+				current = v;
+				onValueChanged.Invoke(v);
+			}
+		}
+	}
+
+	public class InputField : Selectable
+	{
+		[Serializable]
+		public class SubmitEvent : UnityEvent<string> { }
+
+		[Serializable]
+		public class OnChangeEvent : UnityEvent<string> { }
+
+		string current = string.Empty;
+		public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
+		public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
+		public int characterLimit { get; set; }
+		public Text textComponent { get; set; }
+		public Graphic placeholder { get; set; }
+		public bool isFocused { get { return false; } }
+		public string text
+		{
+			get { return current; }
+			set
+			{
+				string v = value ?? string.Empty;
+				if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
+				if (v == current) return;
+				current = v;
+				if (textComponent) textComponent.text = v;
+				onValueChanged.Invoke(v);
+			}
+		}
+		public void ActivateInputField() { }
+		public void DeactivateInputField() { }
+	}
+
+	public class ScrollRect : UIBehaviour
+	{
+		public RectTransform content { get; set; }
+		public RectTransform viewport { get; set; }
+		public bool horizontal { get; set; } = true;
+		public bool vertical { get; set; } = true;
+		public Vector2 normalizedPosition { get; set; }
+	}
+
+	public class BaseMeshEffect : UIBehaviour { }
+
+	public class Shadow : BaseMeshEffect
+	{
+		public Color effectColor { get; set; } = new Color(0, 0, 0, 0.5f);
+		public Vector2 effectDistance { get; set; } = new Vector2(1, -1);
+		public bool useGraphicAlpha { get; set; } = true;
+	}
+
+	public class Outline : Shadow { }
+}
