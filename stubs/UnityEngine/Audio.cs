@@ -16,14 +16,12 @@ namespace UnityEngine
 
 	public class AudioSource : Behaviour
 	{
-		bool playing, looping, paused;
-		double startedAt, pausedAt;
+		bool playing, looping;
+		double startedAt;
 
 		public AudioClip clip { get; set; }
 		public bool playOnAwake { get; set; } = true;
-		public bool mute { get; set; }
 		public float volume { get; set; } = 1;
-		public float pitch { get; set; } = 1;
 		public bool loop
 		{
 			get { return looping; }
@@ -33,37 +31,18 @@ namespace UnityEngine
 				looping = value;
 			}
 		}
-		public bool isPlaying { get { return playing && !paused && clip && isActiveAndEnabled && (looping || Time.unscaledNow - startedAt < clip.length); } }
-		public float time { get { return isPlaying ? (float)(Time.unscaledNow - startedAt) % clip.length : 0; } }
+		public bool isPlaying { get { return playing && clip && isActiveAndEnabled && (looping || Time.unscaledNow - startedAt < clip.length); } }
 
 		public void Play()
 		{
 			playing = clip;
-			paused = false;
 			startedAt = Time.unscaledNow;
 		}
-		public void Stop() { playing = paused = false; }
-		public void Pause()
-		{
-			if (!isPlaying) return;
-			paused = true;
-			pausedAt = Time.unscaledNow;
-		}
-		public void UnPause()
-		{
-			if (!paused) return;
-			paused = false;
-			startedAt += Time.unscaledNow - pausedAt;
-		}
+		public void Stop() { playing = false; }
 		public void PlayOneShot(AudioClip clip, float volumeScale = 1) { }
 
 		internal override void EngineEnable() { if (playOnAwake && clip) Play(); }
 		internal override void EngineDisable() { Stop(); }
 	}
 
-	public class AudioListener : Behaviour
-	{
-		public static float volume { get; set; } = 1;
-		public static bool pause { get; set; }
-	}
 }

@@ -11,9 +11,7 @@ namespace UnityEngine.EventSystems
 	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
 	public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
 	public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
-	public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
 	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-	public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
 
 	public class UIBehaviour : MonoBehaviour
 	{
@@ -30,7 +28,6 @@ namespace UnityEngine.EventSystems
 	{
 		public BaseEventData(EventSystem eventSystem) { }
 		public bool used { get; private set; }
-		public GameObject selectedObject { get; set; }
 		public void Use() { used = true; }
 	}
 
@@ -43,12 +40,9 @@ namespace UnityEngine.EventSystems
 		public Vector2 delta { get; set; }
 		public Vector2 pressPosition { get; set; }
 		public int pointerId { get; set; }
-		public int clickCount { get; set; }
 		public InputButton button { get; set; }
-		public bool dragging { get; set; }
 		public GameObject pointerPress { get; set; }
 		public GameObject pointerDrag { get; set; }
-		public GameObject pointerEnter { get; set; }
 	}
 
 	public static class ExecuteEvents
@@ -60,9 +54,7 @@ namespace UnityEngine.EventSystems
 		public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } = (h, d) => h.OnPointerClick((PointerEventData)d);
 		public static EventFunction<IPointerEnterHandler> pointerEnterHandler { get; } = (h, d) => h.OnPointerEnter((PointerEventData)d);
 		public static EventFunction<IPointerExitHandler> pointerExitHandler { get; } = (h, d) => h.OnPointerExit((PointerEventData)d);
-		public static EventFunction<IBeginDragHandler> beginDragHandler { get; } = (h, d) => h.OnBeginDrag((PointerEventData)d);
 		public static EventFunction<IDragHandler> dragHandler { get; } = (h, d) => h.OnDrag((PointerEventData)d);
-		public static EventFunction<IEndDragHandler> endDragHandler { get; } = (h, d) => h.OnEndDrag((PointerEventData)d);
 
 		// Every active, enabled component of the target that handles T; an exception is logged.
 		public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
@@ -79,12 +71,6 @@ namespace UnityEngine.EventSystems
 			return any;
 		}
 
-		public static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> callbackFunction) where T : IEventSystemHandler
-		{
-			for (Transform t = root ? root.transform : null; t != null; t = t.parent)
-				if (Execute(t.gameObject, eventData, callbackFunction)) return t.gameObject;
-			return null;
-		}
 	}
 
 	public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag }

@@ -103,7 +103,7 @@ namespace UnityEngine
 		internal static readonly List<Load> loads = new List<Load>();
 		internal static int deferred;
 		internal static bool inFrame;
-		static readonly Dictionary<(Type, string), MethodInfo[]> methodCache = new Dictionary<(Type, string), MethodInfo[]>();
+		static readonly Dictionary<(Type, string), KeyValuePair<MethodInfo, Type>[]> methodCache = new Dictionary<(Type, string), KeyValuePair<MethodInfo, Type>[]>();
 
 		internal static IEnumerable<Object> ActiveObjects(Type type)
 		{
@@ -223,30 +223,33 @@ namespace UnityEngine
 		}
 
 		// Messages: a method of that name, any access; one taking the value, or none.
-		static MethodInfo[] Methods(Type type, string name)
+		static KeyValuePair<MethodInfo, Type>[] Methods(Type type, string name)
 		{
-			if (methodCache.TryGetValue((type, name), out MethodInfo[] found)) return found;
-			List<MethodInfo> list = new List<MethodInfo>();
+			if (methodCache.TryGetValue((type, name), out KeyValuePair<MethodInfo, Type>[] found)) return found;
+			List<KeyValuePair<MethodInfo, Type>> list = new List<KeyValuePair<MethodInfo, Type>>();
 			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
 				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length <= 1) list.Add(m);
+				{
+					ParameterInfo[] ps = m.GetParameters();
+					if (m.Name == name && !m.IsGenericMethodDefinition && ps.Length <= 1) list.Add(new KeyValuePair<MethodInfo, Type>(m, ps.Length == 0 ? null : ps[0].ParameterType));
+				}
 			return methodCache[(type, name)] = list.ToArray();
 		}
 
 		internal static bool TryCall(Component target, string name, object value, bool hasValue, out object result)
 		{
-			MethodInfo none = null, one = null;
-			foreach (MethodInfo m in Methods(target.GetType(), name))
+			KeyValuePair<MethodInfo, Type>? none = null, one = null;
+			foreach (KeyValuePair<MethodInfo, Type> m in Methods(target.GetType(), name))
 			{
-				ParameterInfo[] ps = m.GetParameters();
-				if (ps.Length == 0) none = none ?? m;
-				else if (value == null ? !ps[0].ParameterType.IsValueType || !hasValue : ps[0].ParameterType.IsInstanceOfType(value)) one = one ?? m;
+				if (m.Value == null) none = none ?? m;
+				else if (value == null ? !m.Value.IsValueType || !hasValue : m.Value.IsInstanceOfType(value)) one = one ?? m;
 			}
-			MethodInfo chosen = hasValue ? one ?? none : none ?? one;
+			KeyValuePair<MethodInfo, Type>? chosen = hasValue ? one ?? none : none ?? one;
 			result = null;
 			if (chosen == null) return false;
-			object[] args = chosen.GetParameters().Length == 0 ? null : new[] { value ?? (chosen.GetParameters()[0].ParameterType.IsValueType ? Activator.CreateInstance(chosen.GetParameters()[0].ParameterType) : null) };
-			try { result = chosen.Invoke(target, BindingFlags.DoNotWrapExceptions, null, args, null); }
+			Type p = chosen.Value.Value;
+			object[] args = p == null ? null : new[] { value ?? (p.IsValueType ? Activator.CreateInstance(p) : null) };
+			try { result = chosen.Value.Key.Invoke(target, BindingFlags.DoNotWrapExceptions, null, args, null); }
 			catch (Exception e) { Debug.LogException(e); }
 			return true;
 		}
@@ -389,9 +392,10 @@ namespace UnityEngine
 			}
 		}
 
-		// Scenes: loads wait for the end of the frame (at once between frames).
+		// Scenes: loads wait for the end of the frame (at once between frames); the last of a frame's loads wins.
 		internal static void QueueLoad(int index, string name, bool additive, AsyncOperation op)
 		{
+			if (!additive) loads.RemoveAll(l => !l.additive);
 			loads.Add(new Load { index = index, name = name, additive = additive, op = op });
 			if (!inFrame) LoadPending();
 		}
@@ -420,6 +424,7 @@ namespace UnityEngine
 				if (!l.additive)
 					foreach (MonoBehaviour m in Behaviours()) TryCall(m, "OnLevelWasLoaded", l.index, true, out object ignored);
 			}
+			DestroyDue();
 		}
 
 		// Objects built here get Awake/OnEnable only once the whole build is done, as in a scene.

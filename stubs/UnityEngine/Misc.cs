@@ -20,7 +20,6 @@ namespace UnityEngine
 		public static int frameCount { get; private set; }
 		public static float time { get { return (float)(inFixed ? fixedNow : now); } }
 		public static float deltaTime { get { return inFixed ? fixedDeltaTime : delta; } }
-		public static float smoothDeltaTime { get { return deltaTime; } }
 		public static float unscaledTime { get { return (float)unscaledNow; } }
 		public static float unscaledDeltaTime { get { return unscaledDelta; } }
 		public static float fixedTime { get { return (float)fixedNow; } }
@@ -63,8 +62,6 @@ namespace UnityEngine
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -77,13 +74,11 @@ namespace UnityEngine
 		static bool down, wasDown;
 
 		public static bool touchSupported { get { return true; } }
-		public static bool multiTouchEnabled { get; set; }
 		public static Vector3 mousePosition { get { return position; } }
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
 		public static bool GetKey(KeyCode key) { return keysDown.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
 		public static bool anyKeyDown { get { return keysDown.Count > 0 || GetMouseButtonDown(0); } }
-		public static bool anyKey { get { return keysDown.Count > 0 || down; } }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && down && !wasDown; }
 		public static bool GetMouseButton(int button) { return button == 0 && down; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && !down && wasDown; }
@@ -102,8 +97,6 @@ namespace UnityEngine
 			{
 				position = position,
 				deltaPosition = position - lastPosition,
-				deltaTime = Time.deltaTime,
-				tapCount = 1,
 				phase = !wasDown ? TouchPhase.Began : !down ? TouchPhase.Ended : position != lastPosition ? TouchPhase.Moved : TouchPhase.Stationary
 			};
 		}
@@ -148,7 +141,6 @@ namespace UnityEngine
 		public static int width { get; private set; } = 1280;
 		public static int height { get; private set; } = 720;
 		public static bool fullScreen { get; set; } = true;
-		public static float dpi { get { return 320; } }
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 		public static void SetResolution(int width, int height, bool fullscreen)
 		{
@@ -172,12 +164,9 @@ namespace UnityEngine
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static bool isEditor { get { return false; } }
 		public static bool isMobilePlatform { get { return true; } }
-		public static bool isPlaying { get { return true; } }
 		public static string version { get { return "1.0"; } }
 		public static string persistentDataPath { get { return Path.GetTempPath(); } }
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
 		public static int loadedLevel { get; internal set; }
 		public static string loadedLevelName { get; internal set; } = string.Empty;
 
@@ -210,9 +199,7 @@ namespace UnityEngine
 	public static class SystemInfo
 	{
 		public static string deviceModel { get { return "Android Phone"; } }
-		public static string deviceName { get { return "Phone"; } }
 		public static string deviceUniqueIdentifier { get { return "0000000000000000"; } }
-		public static string operatingSystem { get { return "Android OS"; } }
 	}
 
 	// One file; its path from PLAYERPREFS_FILE (default: the temp folder). Every change is written.
@@ -282,10 +269,8 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return true; } }
 		public static void Log(object message) { Console.WriteLine(message == null ? "Null" : message.ToString()); }
 		public static void Log(object message, Object context) { Log(message); }
-		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
 		public static void LogWarning(object message) { Log("Warning: " + message); }
 		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Log("Error: " + message); }
@@ -362,20 +347,6 @@ namespace UnityEngine
 		public HeaderAttribute(string header) { this.header = header; }
 	}
 
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class TooltipAttribute : PropertyAttribute
-	{
-		public readonly string tooltip;
-		public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
-	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class RangeAttribute : PropertyAttribute
-	{
-		public readonly float min, max;
-		public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
-	}
-
 	// IMGUI: nothing is drawn and no button is ever pressed.
 	public class GUIStyleState
 	{
@@ -387,13 +358,6 @@ namespace UnityEngine
 	{
 		public GUIStyleState normal = new GUIStyleState();
 		public int fontSize;
-		public GUIStyle() { }
-		public GUIStyle(GUIStyle other)
-		{
-			normal.textColor = other.normal.textColor;
-			normal.background = other.normal.background;
-			fontSize = other.fontSize;
-		}
 		public static GUIStyle none { get { return new GUIStyle(); } }
 	}
 
@@ -417,14 +381,6 @@ namespace UnityEngine
 	public class RectOffset
 	{
 		public int left, right, top, bottom;
-		public RectOffset() { }
-		public RectOffset(int left, int right, int top, int bottom)
-		{
-			this.left = left;
-			this.right = right;
-			this.top = top;
-			this.bottom = bottom;
-		}
 	}
 
 	// Keeps its parameters; no animation is played.
@@ -436,11 +392,7 @@ namespace UnityEngine
 		public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && (bool)v; }
 		public void SetFloat(string name, float value) { parameters[name] = value; }
 		public float GetFloat(string name) { return parameters.TryGetValue(name, out object v) ? (float)v : 0; }
-		public void SetInteger(string name, int value) { parameters[name] = value; }
-		public int GetInteger(string name) { return parameters.TryGetValue(name, out object v) ? (int)v : 0; }
 		public void SetTrigger(string name) { parameters[name] = true; }
-		public void ResetTrigger(string name) { parameters.Remove(name); }
-		public void Play(string stateName) { }
 	}
 
 	public static class Social

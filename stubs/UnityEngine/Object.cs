@@ -182,14 +182,10 @@ namespace UnityEngine
 			for (Transform p = t; p != null; p = p.parentT) any |= Engine.Send(p.gameObject, methodName, value, SendMessageOptions.DontRequireReceiver);
 			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			foreach (Transform tr in GetComponentsInChildren<Transform>()) Engine.Send(tr.gameObject, methodName, value, SendMessageOptions.DontRequireReceiver);
-		}
 
 		public static GameObject Find(string name)
 		{
-			int slash = name.IndexOf('/', 1);
+			int slash = name.IndexOf('/', Math.Min(1, name.Length));
 			if (slash > 0)
 			{
 				GameObject root = Find(name.Substring(0, slash).TrimStart('/'));
@@ -198,8 +194,7 @@ namespace UnityEngine
 			}
 			return Engine.objects.Find(g => g.name == name && g.activeInHierarchy);
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-		public static GameObject FindGameObjectWithTag(string tag) { return Engine.objects.Find(g => g.tag == tag && g.activeInHierarchy); }
+		public static GameObject FindWithTag(string tag) { return Engine.objects.Find(g => g.tag == tag && g.activeInHierarchy); }
 		public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.objects.FindAll(g => g.tag == tag && g.activeInHierarchy).ToArray(); }
 	}
 }

@@ -13,8 +13,6 @@ namespace UnityEngine
 		FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
 	}
 
-	public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic }
-
 	public class Rigidbody : Component
 	{
 		internal Vector3 v, w;
@@ -27,14 +25,11 @@ namespace UnityEngine
 		public bool useGravity { get; set; } = true;
 		public bool isKinematic { get; set; }
 		public bool freezeRotation { get; set; }
-		public bool detectCollisions { get; set; } = true;
 		public RigidbodyConstraints constraints { get; set; }
-		public CollisionDetectionMode collisionDetectionMode { get; set; }
 		public Vector3 velocity { get { return v; } set { v = value; sleeping = false; } }
 		public Vector3 angularVelocity { get { return w; } set { w = value; sleeping = false; } }
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-		public Vector3 worldCenterOfMass { get { return transform.position; } }
 
 		public bool IsSleeping() { return sleeping; }
 		public void Sleep() { sleeping = true; v = w = Vector3.zero; }
@@ -55,11 +50,6 @@ namespace UnityEngine
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { velocity = v + Change(force, mode); }
 		public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddForce(new Vector3(x, y, z), mode); }
 		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { angularVelocity = w + Change(torque, mode); }
-		public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode = ForceMode.Force)
-		{
-			AddForce(force, mode);
-			AddTorque(Vector3.Cross(position - transform.position, force), mode);
-		}
 
 		internal void Integrate(float dt)
 		{
@@ -224,22 +214,12 @@ namespace UnityEngine
 			return list;
 		}
 
-		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Cast(ray, 0, maxDistance, layerMask).ToArray(); }
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return RaycastAll(new Ray(origin, direction), maxDistance, layerMask); }
 		public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Raycast(ray, out RaycastHit hit, maxDistance, layerMask); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Raycast(new Ray(origin, direction), maxDistance, layerMask); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask); }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Nearest(Cast(ray, 0, maxDistance, layerMask), out hitInfo); }
 		public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Nearest(Cast(ray, radius, maxDistance, layerMask), out hitInfo); }
 		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return SphereCast(new Ray(origin, direction), radius, out hitInfo, maxDistance, layerMask); }
-
-		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
-		{
-			List<Collider> found = new List<Collider>();
-			foreach (Collider c in Colliders(layerMask, queriesHitTriggers))
-				if (Touch(c, null, position, radius, out Vector3 n, out float depth)) found.Add(c);
-			return found.ToArray();
-		}
 
 		static bool Nearest(List<RaycastHit> hits, out RaycastHit hitInfo)
 		{

@@ -18,25 +18,6 @@ namespace UnityEngine
 
 	public class MeshRenderer : Renderer { }
 
-	public class SpriteRenderer : Renderer
-	{
-		public Sprite sprite { get; set; }
-		public Color color { get; set; } = Color.white;
-	}
-
-	public class LineRenderer : Renderer
-	{
-		Vector3[] points = new Vector3[2];
-		public bool useWorldSpace { get; set; } = true;
-		public float startWidth { get; set; } = 1;
-		public float endWidth { get; set; } = 1;
-		public int positionCount { get { return points.Length; } set { System.Array.Resize(ref points, value); } }
-		public void SetVertexCount(int count) { positionCount = count; }
-		public void SetPosition(int index, Vector3 position) { points[index] = position; }
-		public Vector3 GetPosition(int index) { return points[index]; }
-		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
-	}
-
 	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
 	// Looks along its +z; the screen is Screen.width x Screen.height pixels, origin bottom left.
@@ -117,9 +98,6 @@ namespace UnityEngine
 		public RenderMode renderMode { get; set; }
 		public Camera worldCamera { get; set; }
 		public int sortingOrder { get; set; }
-		public float scaleFactor { get; set; } = 1;
-		public bool overrideSorting { get; set; }
-		public bool pixelPerfect { get; set; }
 
 		internal override void OnAttach()
 		{
@@ -128,11 +106,4 @@ namespace UnityEngine
 		}
 	}
 
-	public class CanvasGroup : Behaviour
-	{
-		public float alpha { get; set; } = 1;
-		public bool interactable { get; set; } = true;
-		public bool blocksRaycasts { get; set; } = true;
-		public bool ignoreParentGroups { get; set; }
-	}
 }

@@ -6,15 +6,11 @@ using System.IO;
 namespace UnityEngine
 {
 	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-	public enum FilterMode { Point, Bilinear, Trilinear }
-	public enum TextureWrapMode { Repeat, Clamp }
 
 	public class Texture : Object
 	{
 		public virtual int width { get { return 0; } }
 		public virtual int height { get { return 0; } }
-		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-		public TextureWrapMode wrapMode { get; set; }
 	}
 
 	public class Texture2D : Texture
@@ -51,7 +47,6 @@ namespace UnityEngine
 
 		// Rows from the bottom, as in Unity.
 		public Color[] GetPixels() { return (Color[])pixels.Clone(); }
-		public Color32[] GetPixels32() { return Array.ConvertAll(pixels, c => (Color32)c); }
 		public Color GetPixel(int x, int y) { return pixels[Mathf.Clamp(y, 0, h - 1) * w + Mathf.Clamp(x, 0, w - 1)]; }
 		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < w && y < h) pixels[y * w + x] = color; }
 		public void SetPixels(Color[] colors)
@@ -59,9 +54,7 @@ namespace UnityEngine
 			if (colors.Length < w * h) throw new ArgumentException("Texture2D.SetPixels: size of data to be filled was larger than the size of data available");
 			Array.Copy(colors, pixels, w * h);
 		}
-		public void SetPixels32(Color32[] colors) { SetPixels(Array.ConvertAll(colors, c => (Color)c)); }
 		public void Apply() { }
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
 
 		// The screen is blank: the area read comes out black.
 		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
@@ -119,25 +112,17 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		readonly Dictionary<string, object> properties = new Dictionary<string, object>();
 		public Shader shader { get; set; }
+		public Color color { get; set; } = Color.white;
+		public Texture mainTexture { get; set; }
 		public Material(Shader shader) { this.shader = shader; }
 		public Material(Material source)
 		{
 			name = source.name;
 			shader = source.shader;
-			properties = new Dictionary<string, object>(source.properties);
+			color = source.color;
+			mainTexture = source.mainTexture;
 		}
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public bool HasProperty(string propertyName) { return properties.ContainsKey(propertyName); }
-		public void SetColor(string propertyName, Color value) { properties[propertyName] = value; }
-		public Color GetColor(string propertyName) { return properties.TryGetValue(propertyName, out object v) ? (Color)v : Color.white; }
-		public void SetFloat(string propertyName, float value) { properties[propertyName] = value; }
-		public float GetFloat(string propertyName) { return properties.TryGetValue(propertyName, out object v) ? (float)v : 0; }
-		public void SetTexture(string propertyName, Texture value) { properties[propertyName] = value; }
-		public Texture GetTexture(string propertyName) { return properties.TryGetValue(propertyName, out object v) ? (Texture)v : null; }
-		internal override Object CloneAsset() { return new Material(this); }
 	}
 
 	public class Font : Object

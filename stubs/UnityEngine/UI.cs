@@ -49,41 +49,23 @@ namespace UnityEngine.UI
 	{
 		public Color color { get; set; } = Color.white;
 		public bool raycastTarget { get; set; } = true;
-		public Material material { get; set; }
 		public RectTransform rectTransform { get { return gameObject.MakeRect(); } }
-		public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { color = new Color(color.r, color.g, color.b, alpha); }
 		internal override void OnAttach() { gameObject.MakeRect(); }
 	}
 
 	public class MaskableGraphic : Graphic { }
-
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 
 	public class Text : MaskableGraphic
 	{
 		public string text { get; set; } = string.Empty;
 		public Font font { get; set; }
 		public int fontSize { get; set; } = 14;
-		public FontStyle fontStyle { get; set; }
-		public bool supportRichText { get; set; } = true;
-		public bool resizeTextForBestFit { get; set; }
 	}
 
 	public class Image : MaskableGraphic
 	{
-		public enum Type { Simple, Sliced, Tiled, Filled }
 		public Sprite sprite { get; set; }
-		public Sprite overrideSprite { get { return sprite; } set { sprite = value; } }
-		public Type type { get; set; }
 		public float fillAmount { get; set; } = 1;
-		public bool preserveAspect { get; set; }
-		public void SetNativeSize() { }
-	}
-
-	public class RawImage : MaskableGraphic
-	{
-		public Texture texture { get; set; }
-		public Rect uvRect { get; set; } = new Rect(0, 0, 1, 1);
 	}
 
 	public struct ColorBlock
@@ -92,8 +74,6 @@ namespace UnityEngine.UI
 		public Color highlightedColor { get; set; }
 		public Color pressedColor { get; set; }
 		public Color disabledColor { get; set; }
-		public float colorMultiplier { get; set; }
-		public float fadeDuration { get; set; }
 		public static ColorBlock defaultColorBlock
 		{
 			get
@@ -104,8 +84,6 @@ namespace UnityEngine.UI
 					highlightedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f, 1),
 					pressedColor = new Color(0.78431374f, 0.78431374f, 0.78431374f, 1),
 					disabledColor = new Color(0.78431374f, 0.78431374f, 0.78431374f, 0.5019608f),
-					colorMultiplier = 1,
-					fadeDuration = 0.1f
 				};
 			}
 		}
@@ -126,7 +104,6 @@ namespace UnityEngine.UI
 		public Graphic targetGraphic { get; set; }
 		public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
 		public virtual bool IsInteractable() { return interactable; }
-		public void Select() { }
 	}
 
 	public class Button : Selectable, IPointerClickHandler
@@ -171,15 +148,10 @@ namespace UnityEngine.UI
 		[Serializable]
 		public class SliderEvent : UnityEvent<float> { }
 
-		public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
-
 		float min, max = 1, current;
 		bool whole;
 
 		public SliderEvent onValueChanged { get; set; } = new SliderEvent();
-		public Direction direction { get; set; }
-		public RectTransform fillRect { get; set; }
-		public RectTransform handleRect { get; set; }
 		public float minValue { get { return min; } set { min = value; Set(current); } }
 		public float maxValue { get { return max; } set { max = value; Set(current); } }
 		public bool wholeNumbers { get { return whole; } set { whole = value; Set(current); } }
@@ -197,27 +169,7 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class Scrollbar : Selectable
-	{
-		[Serializable]
-		public class ScrollEvent : UnityEvent<float> { }
-
-		float current;
-		public ScrollEvent onValueChanged { get; set; } = new ScrollEvent();
-		public float size { get; set; } = 0.2f;
-		public int numberOfSteps { get; set; }
-		public float value
-		{
-			get { return current; }
-			set
-			{
-				float v = Mathf.Clamp01(value);
-				if (v == current) return;
-				current = v;
-				onValueChanged.Invoke(v);
-			}
-		}
-	}
+	public class Scrollbar : Selectable { }
 
 	public class InputField : Selectable
 	{
@@ -233,7 +185,6 @@ namespace UnityEngine.UI
 		public int characterLimit { get; set; }
 		public Text textComponent { get; set; }
 		public Graphic placeholder { get; set; }
-		public bool isFocused { get { return false; } }
 		public string text
 		{
 			get { return current; }
@@ -247,27 +198,16 @@ namespace UnityEngine.UI
 				onValueChanged.Invoke(v);
 			}
 		}
-		public void ActivateInputField() { }
-		public void DeactivateInputField() { }
 	}
 
 	public class ScrollRect : UIBehaviour
 	{
 		public RectTransform content { get; set; }
-		public RectTransform viewport { get; set; }
-		public bool horizontal { get; set; } = true;
-		public bool vertical { get; set; } = true;
-		public Vector2 normalizedPosition { get; set; }
 	}
 
 	public class BaseMeshEffect : UIBehaviour { }
 
-	public class Shadow : BaseMeshEffect
-	{
-		public Color effectColor { get; set; } = new Color(0, 0, 0, 0.5f);
-		public Vector2 effectDistance { get; set; } = new Vector2(1, -1);
-		public bool useGraphicAlpha { get; set; } = true;
-	}
+	public class Shadow : BaseMeshEffect { }
 
 	public class Outline : Shadow { }
 }
