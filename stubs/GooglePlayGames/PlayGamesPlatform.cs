@@ -59,6 +59,10 @@ namespace GooglePlayGames
 		internal Texture2D accountImage;
 
 		public string userName { get; private set; }
+		public string id
+		{
+			get { return userName; }
+		}
 		public Texture2D image { get; private set; }
 		public bool authenticated { get; private set; }
 

@@ -150,16 +150,16 @@ public static class PhotonNetwork
 		}
 	}
 
-	// A callback's exception is logged and the others still run, as in Unity.
+	// A callback's exception is logged (Host.exceptions) and the others still run, as in Unity.
 	internal static void Invoke(MonoBehaviour target, MethodInfo method, object[] arguments)
 	{
 		try
 		{
-			method.Invoke(target, arguments);
+			method.Invoke(target, BindingFlags.DoNotWrapExceptions, null, arguments, null);
 		}
-		catch (TargetInvocationException e)
+		catch (System.Exception e)
 		{
-			Debug.LogError(e.InnerException);
+			Debug.LogException(e);
 		}
 	}
 }
