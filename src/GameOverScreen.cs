@@ -136,7 +136,7 @@ public class GameOverScreen : MonoBehaviour {
     {
         bool isWinner = ServerController.serverController.isMyQueue;
         var gameScreen = FindObjectOfType<InGameScreen>();
-        if (gameScreen && gameScreen.mode == GameMode.Multiplayer)
+        if (gameScreen && gameScreen.mode != InGameScreen.InGameMenuMode.GameOver)
         {
             isWinner = false;
         }
@@ -167,7 +167,7 @@ public class GameOverScreen : MonoBehaviour {
 
         bool isWinner = ServerController.serverController.isMyQueue;
         var gameScreen = FindObjectOfType<InGameScreen>();
-        if (gameScreen && gameScreen.mode == GameMode.Multiplayer)
+        if (gameScreen && gameScreen.mode != InGameScreen.InGameMenuMode.GameOver)
         {
             isWinner = false;
         }

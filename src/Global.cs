@@ -7,6 +7,7 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using MG;
+using Enums = MG.Enums;
 using MG.Events;
 using MG.Utils;
 using GooglePlayGames;

@@ -95,7 +95,7 @@ public class LearnToPlay : MonoBehaviour
         if(control)
             control.SetActive(true);
         // Only turns the flash on if it is off, so an already running flash is not restarted.
-        if(flash && !flash.GetActive())
+        if(flash && !flash.activeSelf)
             flash.SetActive(true);
         if(cueAnimation)
             cueAnimation.enabled = true;
@@ -108,7 +108,7 @@ public class LearnToPlay : MonoBehaviour
         {
             tutorialText.text = steps[3];
         }
-        if(flash && flash.GetActive())
+        if(flash && flash.activeSelf)
             flash.SetActive(false);
         if(cueAnimation)
             cueAnimation.enabled = false;

@@ -1,6 +1,7 @@
 using MG.Enums;
 using MG.Events;
 using MG.Utils;
+using MG;
 
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using UnityEngine.UI;
 
 using GooglePlayGames;
 using GooglePlayGames.BasicApi;

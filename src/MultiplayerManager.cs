@@ -779,14 +779,14 @@ public class MultiplayerManager : MonoBehaviour {
         if (Input.GetKeyDown(KeyCode.Escape)) {
             if (inGame) {
                 InGameScreen igs = FindObjectOfType<InGameScreen>();
-                if (igs.mode == InGameScreen.InGameMenuMode.Normal) {
+                if (igs.mode == InGameScreen.InGameMenuMode.Game) {
                     igs.OnAskForMainMenu();
                 } else if (igs.mode == InGameScreen.InGameMenuMode.ExitPromptOn) {
                     igs.OnBackToGame();
                 }
             } else {
                 MainMenuInterfaceManager mmim = FindObjectOfType<MainMenuInterfaceManager>();
-                if (mmim.menuMode == MenuMode.Normal) {
+                if (mmim.menuMode == MenuMode.Menu) {
                     Application.Quit();
                 } else {
                     PhotonNetwork.Disconnect();

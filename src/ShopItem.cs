@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// </summary>
 public class ShopItem : MonoBehaviour {
 
-	public ShopItemType type;
+	public ShopTab.ItemType type;
 	public Text uiPriceCash;
 	public Text uiPriceCoins;
 	public Text uiItemNameText;
@@ -57,7 +57,7 @@ public class ShopItem : MonoBehaviour {
 	private void Update ()
 	{
 		// Consumables can be bought again and again and never show Equip.
-		if (itemType == PurchaseType.Consumes)
+		if (itemType == PurchaseType.Consumable)
 		{
 			equip.gameObject.SetActive(false);
 			buy.interactable = true;
