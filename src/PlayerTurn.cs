@@ -1,0 +1,5 @@
+public enum PlayerTurn
+{
+	Blue,
+	Red
+}
