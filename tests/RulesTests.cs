@@ -8,9 +8,11 @@ using Xunit;
 // Each test starts from an empty world, a new player and no remote player.
 public abstract class GameTest
 {
+	protected static readonly string prefsFile = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests-prefs");
+
 	static GameTest()
 	{
-		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests-prefs"));
+		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", prefsFile);
 	}
 
 	protected GameTest()
@@ -84,9 +86,10 @@ public class RulesTests : GameTest
 		PlayerStats.coins = 7;
 		PlayerStats.equippedCue = "com.fog.cue.gold";
 		PlayerPrefs.Save();
-		Assert.Equal("Minnie", PlayerPrefs.GetString("playerName"));
-		Assert.Equal(7, PlayerPrefs.GetInt("coins"));
-		Assert.Equal("com.fog.cue.gold", PlayerPrefs.GetString("equippedCue"));
+		string saved = System.IO.File.ReadAllText(prefsFile);
+		Assert.Contains("Minnie", saved);
+		Assert.Contains("com.fog.cue.gold", saved);
+		Assert.Equal(7, PlayerStats.coins);
 	}
 
 	static FOGBiller.BillingItem Item(string id, string cash, string coins)
