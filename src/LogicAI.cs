@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// The computer opponent's turns.
+/// </summary>
+public class LogicAI : MonoBehaviour {
+}
