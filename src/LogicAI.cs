@@ -1,7 +1,67 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
-/// The computer opponent's turns.
+/// The computer opponent: when it is not the player's turn and the balls have stopped, it places
+/// the cue ball if in hand, aims one of its balls at a pocket, less exactly the lower its skill,
+/// and shoots.
 /// </summary>
 public class LogicAI : MonoBehaviour {
+	public float thinkTime = 1.5f;
+	// Aiming error at skill 1, in degrees.
+	public float maxAimError = 6f;
+
+	float turnStart = -1f;
+
+	void Update() {
+		MultiplayerManager multiplayerManager = MultiplayerManager.instance;
+		CueController cue = InGameScreen.cueController;
+		if (!multiplayerManager.playWithAI || !ServerController.serverController || ServerController.serverController.isMyQueue
+			|| !multiplayerManager.gameManager || !multiplayerManager.gameManager.playing || !cue || !cue.allIsSleeping)
+		{
+			turnStart = -1f;
+			return;
+		}
+		if (turnStart < 0f)
+			turnStart = Time.time;
+		if (Time.time - turnStart < thinkTime)
+			return;
+		turnStart = -1f;
+
+		if (cue.ballInHand)
+			cue.PlaceCueBall(cue.ballController.initialPosition);
+
+		List<Vector3> pockets = new List<Vector3>();
+		foreach (Collider pocket in cue.transform.root.GetComponentsInChildren<Collider>())
+		{
+			if (pocket.isTrigger)
+				pockets.Add(pocket.transform.position);
+		}
+
+		// The ghost-ball aim with the smallest cut.
+		int group = cue.gameManager.ShooterGroup();
+		Vector3 start = cue.ballController.transform.position;
+		Vector3 aim = cue.aim;
+		float best = -2f;
+		foreach (BallController ball in cue.ballControllers)
+		{
+			if (ball.ballIsOut || !cue.gameManager.IsTarget(ball, group))
+				continue;
+			foreach (Vector3 pocket in pockets)
+			{
+				Vector3 toPocket = pocket - ball.transform.position;
+				toPocket.y = 0f;
+				Vector3 toGhost = ball.transform.position - toPocket.normalized * 2f * cue.ballRadius - start;
+				toGhost.y = 0f;
+				float cut = Vector3.Dot(toGhost.normalized, toPocket.normalized);
+				if (cut > best)
+				{
+					best = cut;
+					aim = toGhost;
+				}
+			}
+		}
+		aim = Quaternion.Euler(0f, Random.Range(-1f, 1f) * maxAimError / multiplayerManager.AISkill, 0f) * aim;
+		cue.Shot(aim, Random.Range(0.5f, 0.9f), Vector2.zero);
+	}
 }
