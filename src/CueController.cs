@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
 /// The cue round the cue ball: aim by dragging on the table, power from the force slider, spin from
@@ -23,7 +24,8 @@ public class CueController : MonoBehaviour {
 	[System.NonSerialized] public bool allIsSleeping = true;
 	[System.NonSerialized] public bool isTutorial;
 	[System.NonSerialized] public bool ballInHand;
-	[System.NonSerialized] public Vector3 aim = Vector3.forward;
+	[System.NonSerialized] public Vector3 aim = Vector3.right;
+	[System.NonSerialized] public List<Vector3> pockets = new List<Vector3>();
 
 	CameraProjectionChange cameraChange;
 	FOGCircularSlider spinSlider;
@@ -37,29 +39,32 @@ public class CueController : MonoBehaviour {
 	int tutorialStep;
 
 	void Awake() {
-		ballControllers = transform.root.GetComponentsInChildren<BallController>();
-		Vector3 rack = Vector3.zero;
-		foreach (BallController ball in ballControllers)
-		{
-			if (ball.id == 0)
-				ballController = ball;
-			else
-				rack += ball.transform.position / (ballControllers.Length - 1);
-		}
-		ballRadius = ballController.GetComponent<Renderer>().bounds.extents.x;
-		Aim(rack - ballController.transform.position);
 		gameManager = MultiplayerManager.instance.gameManager;
 		isTutorial = MultiplayerManager.instance.tutorialMode;
-		cameraChange = transform.root.GetComponentInChildren<CameraProjectionChange>();
-		currentCamera = cameraChange._2D;
+		cameraChange = GetComponentInChildren<CameraProjectionChange>();
 		GameObject spinControl = FindObjectOfType<InGameScreen>().spinControl;
 		spinSlider = spinControl.GetComponentInChildren<FOGCircularSlider>();
 		spinPivot = spinControl.GetComponentInChildren<FOGBallPivotController>();
 		spinSlider.CircularSliderPress += OnSpin;
+
+		// The pockets are the triggers; the cue ball is placed inside them.
+		foreach (Collider pocket in GetComponentsInChildren<Collider>())
+		{
+			if (pocket.isTrigger)
+				pockets.Add(pocket.transform.position);
+		}
+		table = new Bounds(pockets[0], Vector3.zero);
+		foreach (Vector3 pocket in pockets)
+			table.Encapsulate(pocket);
+		table.Expand(-6f * ballRadius);
+
+		Vector3 rack = Vector3.zero;
+		for (int i = 1; i < ballControllers.Length; i++)
+			rack += ballControllers[i].transform.position / (ballControllers.Length - 1);
+		Aim(rack - ballController.transform.position);
 	}
 
 	void Start() {
-		table = FindObjectOfType<KeepBallOnTable>().TableBoundsMesh.bounds;
 		cueRest = FOGGame.me.RealCue.transform.localPosition;
 		if (isTutorial)
 			learnToPlay = FindObjectOfType<LearnToPlay>();
@@ -147,8 +152,9 @@ public class CueController : MonoBehaviour {
 	void LateUpdate() {
 		Transform cueParent = FOGGame.me.CueParent;
 		cueParent.position = ballController.transform.position;
-		cueParent.rotation = Quaternion.LookRotation(aim);
-		FOGGame.me.RealCue.transform.localPosition = cueRest - Vector3.forward * cueDisplacement;
+		// The cue lies along its parent's x axis.
+		cueParent.rotation = Quaternion.Euler(0f, -Mathf.Atan2(aim.z, aim.x) * Mathf.Rad2Deg, 0f);
+		FOGGame.me.RealCue.transform.localPosition = cueRest - Vector3.right * cueDisplacement;
 	}
 
 	// Where the pointer meets the table's plane at the height of the cue ball.
@@ -181,9 +187,9 @@ public class CueController : MonoBehaviour {
 	}
 
 	public void PlaceCueBall(Vector3 position) {
-		position.x = Mathf.Clamp(position.x, table.min.x + ballRadius, table.max.x - ballRadius);
+		position.x = Mathf.Clamp(position.x, table.min.x, table.max.x);
 		position.y = ballController.transform.position.y;
-		position.z = Mathf.Clamp(position.z, table.min.z + ballRadius, table.max.z - ballRadius);
+		position.z = Mathf.Clamp(position.z, table.min.z, table.max.z);
 		ballController.transform.position = position;
 		Aim(aim);
 	}

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 /// <summary>
 /// The computer opponent: when it is not the player's turn and the balls have stopped, it places
@@ -31,13 +30,6 @@ public class LogicAI : MonoBehaviour {
 		if (cue.ballInHand)
 			cue.PlaceCueBall(cue.ballController.initialPosition);
 
-		List<Vector3> pockets = new List<Vector3>();
-		foreach (Collider pocket in cue.transform.root.GetComponentsInChildren<Collider>())
-		{
-			if (pocket.isTrigger)
-				pockets.Add(pocket.transform.position);
-		}
-
 		// The ghost-ball aim with the smallest cut.
 		int group = cue.gameManager.ShooterGroup();
 		Vector3 start = cue.ballController.transform.position;
@@ -47,7 +39,7 @@ public class LogicAI : MonoBehaviour {
 		{
 			if (ball.ballIsOut || !cue.gameManager.IsTarget(ball, group))
 				continue;
-			foreach (Vector3 pocket in pockets)
+			foreach (Vector3 pocket in cue.pockets)
 			{
 				Vector3 toPocket = pocket - ball.transform.position;
 				toPocket.y = 0f;
