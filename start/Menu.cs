@@ -99,9 +99,8 @@ namespace GameStart
 		{
 			GameObject go = new GameObject("MultiplayerManager");
 			go.SetActive(false);
-			ServerController server = go.AddComponent<ServerController>();
+			go.AddComponent<ServerController>();
 			go.AddComponent<LogicAI>();
-			server.serverMessenger = go.AddComponent<ServerMessenger>();
 			go.AddComponent<MultiplayerManager>().gamePrefab = Prefabs.Game;
 			return go;
 		}
@@ -145,9 +144,9 @@ namespace GameStart
 
 		static GameObject Bar(Transform canvas)
 		{
-			GameObject bar = Ui.Node("TopBar", canvas, 0, height / 2 - 50, width, 100);
-			Ui.Animation(bar, FOGAnimation.AnimationTransform.Translate, new Vector3(0, height / 2 + 50), new Vector3(0, height / 2 - 50), false);
-			bar.AddComponent<TopBar>();
+			// The bar itself waits, inactive, for the logo; it slides in when shown.
+			GameObject bar = Ui.Hidden(Ui.Node("Bar", Ui.Node("TopBar", canvas, 0, 0, width, height).transform, 0, height / 2 - 50, width, 100));
+			bar.transform.parent.gameObject.AddComponent<TopBar>().bar = Ui.Animation(bar, FOGAnimation.AnimationTransform.Translate, new Vector3(0, height / 2 + 50), new Vector3(0, height / 2 - 50), true);
 			Ui.Button("No Ads", bar.transform, "No Ads", delegate { FOGBiller.Buy(FOGBiller.NON_CONSUMABLE_NO_ADS); }, 440, 0, 200, 60)
 				.gameObject.AddComponent<HideOnPaid>().ads = true;
 			return bar;

@@ -40,7 +40,11 @@ namespace GameStart
 		{
 			OnPlayerGameOverGUI side = Ui.Node(colour + "Win", box, 0, 0, 300, 300).AddComponent<OnPlayerGameOverGUI>();
 			side.me = Ui.Picture(colour + "Avatar", side.transform, 0, 40, 120, 120);
-			// TODO: the win, loss and level-up marks and IncrementLevel, once OnPlayerGameOverGUI is in.
+			side.winMark = Ui.Label(colour + "Won", side.transform, "Winner!", 0, -60, 200).gameObject;
+			side.lossMark = Ui.Label(colour + "Lost", side.transform, "Lost", 0, -60, 200).gameObject;
+			Text level = Ui.Label(colour + "LevelUp", side.transform, "Level up!", 0, -100, 200);
+			side.levelUpMark = Ui.Hidden(level.gameObject).AddComponent<IncrementLevel>();
+			side.levelUpMark.levelText = level;
 			return side;
 		}
 
@@ -72,6 +76,7 @@ namespace GameStart
 			Ui.Set(force, "myAnimation", Ui.Animation(forceObject, FOGAnimation.AnimationTransform.Scale, Vector3.one, Vector3.one * 1.1f, false));
 			slider.onValueChanged.AddListener(delegate { force.MoveForceSlider(); });
 			FOGCircularSlider spin = CircularSlider("Spin", game.Controls, 0, -220, 150);
+			game.spinControl = spin.gameObject;
 			spin.turnBased = true;
 			Ui.Set(Ui.Picture("SpinPivot", spin.transform, 0, 0, 20, 20).gameObject.AddComponent<FOGBallPivotController>(), "circularSlider", spin);
 
@@ -131,8 +136,9 @@ namespace GameStart
 			wall.messagePrefab = Prefabs.Message;
 			wall.triggerButton = Ui.Button("Chat", parent, "Chat", wall.Trigger, 260, -40, 120, 50).gameObject;
 			Ui.Set(wall, "isClosed", true);
-			go.AddComponent<ProfileMessenger>();
-			// TODO: ProfileMessenger's bubbles, once it is in.
+			ProfileMessenger bubbles = go.AddComponent<ProfileMessenger>();
+			bubbles.myBubble = Ui.Hidden(Ui.Label("MyBubble", parent, string.Empty, -300, -40, 400).gameObject).GetComponent<Text>();
+			bubbles.opponentBubble = Ui.Hidden(Ui.Label("OpponentBubble", parent, string.Empty, 300, -100, 400).gameObject).GetComponent<Text>();
 		}
 
 		static GameObject Shop(Transform canvas)
@@ -153,7 +159,8 @@ namespace GameStart
 			Ui.Button("Close Shop", t, "Close", delegate { shop.SetActive(false); }, width / 2 - 80, height / 2 - 130, 120, 50);
 			screen.cashOrCoins = Ui.Hidden(Ui.Node("CashOrCoins", t, 0, 0, 500, 300));
 			Ui.Label("CashOrCoinsText", screen.cashOrCoins.transform, "Pay with cash or coins?", 0, 80, 450);
-			// TODO: its cash and coins buttons, once ShopScreen is in.
+			Ui.Button("Pay Cash", screen.cashOrCoins.transform, "Cash", screen.PayWithCash, -130, -40, 220);
+			Ui.Button("Pay Coins", screen.cashOrCoins.transform, "Coins", screen.PayWithCoins, 130, -40, 220);
 			return shop;
 		}
 
@@ -197,7 +204,9 @@ namespace GameStart
 		static DailyBonus Bonus(GameObject panel)
 		{
 			DailyBonus bonus = panel.AddComponent<DailyBonus>();
-			// TODO: its texts and buttons, once DailyBonus is in.
+			Ui.Label("DailyBonusTitle", panel.transform, "Daily bonus", 0, 170);
+			bonus.wheel = Ui.Picture("Wheel", panel.transform, 0, 0, 260, 260).rectTransform;
+			bonus.amount = Ui.Label("BonusAmount", panel.transform, string.Empty, 0, -160);
 			return bonus;
 		}
 	}

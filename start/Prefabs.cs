@@ -95,8 +95,9 @@ namespace GameStart
 			fogTable._4x3SizeAndZ = new Vector2(1.07f, 3);
 			fogTable.WebVersionSizeAndZ = new Vector2(0.8f, 3);
 
-			// Its position becomes the offset under the cue's parent: behind the ball, tip a little off it.
-			GameObject cue = Thing("CuePrefab", prefabs, new Vector3(-0.73f - 2 * r, 0, 0), new Vector3(1.45f, 0.03f, 0.03f));
+			// Its position becomes the offset under the cue's parent, which looks along the aim: behind
+			// the ball, tip a little off it.
+			GameObject cue = Thing("CuePrefab", prefabs, new Vector3(0, 0, -0.73f - 2 * r), new Vector3(0.03f, 0.03f, 1.45f));
 			cue.AddComponent<FOGCue>();
 
 			GameObject root = Thing("Game", prefabs, Vector3.zero, Vector3.zero);
@@ -104,12 +105,12 @@ namespace GameStart
 			Renderer bed = Thing("Bed", t, Vector3.zero, new Vector3(Length + 0.2f, 0.02f, Width + 0.2f), "Graund").GetComponent<Renderer>();
 
 			Transform balls = Thing("Balls", t, Vector3.zero, Vector3.zero).transform;
-			BallController[] ballControllers = new BallController[16];
-			ballControllers[0] = Ball(0, balls, new Vector3(-halfLength / 2, r, 0));
+			Vector3 headSpot = new Vector3(-halfLength / 2, r, 0);
+			Ball(0, balls, headSpot);
 			float d = 2 * r * 1.02f;
 			for (int row = 0, k = 0; row < 5; row++)
 				for (int j = 0; j <= row; j++, k++)
-					ballControllers[rack[k]] = Ball(rack[k], balls, new Vector3(halfLength / 2 + row * d * 0.866f, r, (j - row / 2f) * d));
+					Ball(rack[k], balls, new Vector3(halfLength / 2 + row * d * 0.866f, r, (j - row / 2f) * d));
 
 			// Corner pockets sit on the corners, the middle ones on the long cushions' centres.
 			for (int i = 0; i < 6; i++)
@@ -159,7 +160,7 @@ namespace GameStart
 			projection._2D = camera2D;
 			projection._3D = camera3D;
 
-			GameObject cueParent = Thing("Cue Pivot", t, ballControllers[0].transform.localPosition, Vector3.zero);
+			GameObject cueParent = Thing("Cue Pivot", t, headSpot, Vector3.zero);
 
 			FOGGame fogGame = root.AddComponent<FOGGame>();
 			fogGame.Glow = glow;
@@ -176,16 +177,12 @@ namespace GameStart
 			root.AddComponent<KeepBallOnTable>().TableBoundsMesh = bed;
 
 			CueController cueController = root.AddComponent<CueController>();
-			cueController.ballController = ballControllers[0];
-			cueController.ballControllers = ballControllers;
-			cueController.ballRadius = r;
 			cueController.collisionSphere = collisionSphere;
-			cueController.currentCamera = camera2D;
 			cueController.cueMaxDisplacement = 0.3f;
 			return root;
 		}
 
-		static BallController Ball(int id, Transform parent, Vector3 position)
+		static void Ball(int id, Transform parent, Vector3 position)
 		{
 			GameObject go = Thing("Ball " + id, parent, position, Vector3.one * 2 * BallRadius, id == 0 ? "MainBall" : "Ball");
 			go.AddComponent<SphereCollider>().radius = BallRadius;
@@ -194,10 +191,7 @@ namespace GameStart
 			body.drag = 0.6f;
 			body.angularDrag = 0.6f;
 			body.useGravity = false;
-			BallController ball = go.AddComponent<BallController>();
-			ball.id = id;
-			ball.initialPosition = position;
-			return ball;
+			go.AddComponent<BallController>().id = id;
 		}
 	}
 }
