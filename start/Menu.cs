@@ -69,8 +69,8 @@ namespace GameStart
 			multiplayer.SetActive(true);
 			biller.SetActive(true);
 			canvas.gameObject.SetActive(true);
-			// The name panel opens at the first start; the profile's Edit Name opens it later.
-			namePanel.SetActive(MultiplayerManager.instance.IsFirstTimeStarted);
+			// The name panel opens at the first start (MultiplayerManager notes it); Edit opens it later.
+			namePanel.SetActive(PlayerPrefs.GetInt("IsFirstTimeStarted") != 1);
 		}
 
 		static GameObject GlobalObject()

@@ -3,9 +3,8 @@ using UnityEngine;
 namespace GameStart
 {
 	/// <summary>
-	/// The prefabs: the game (with the room, table, cue and glow it makes) and the menu's dot and
-	/// message. Prefabs are assets in a player: here they sit under an inactive holder that outlives
-	/// scene loads, so they never run and a clone of one starts active.
+	/// The prefabs (assets: never running, kept over scene loads): the game with the room, table, cue
+	/// and glow it makes, and the menu's dot and message.
 	/// </summary>
 	public static class Prefabs
 	{
@@ -18,24 +17,21 @@ namespace GameStart
 		/// <summary>Ball numbers in rack order, row by row from the apex; the 8 sits in the middle.</summary>
 		static readonly int[] rack = { 1, 9, 2, 10, 8, 3, 11, 7, 14, 4, 5, 13, 15, 6, 12 };
 
-		static GameObject holder;
 		public static GameObject Game;
 		public static GameObject Dot;
 		public static GameObject Message;
 
-		/// <summary>Makes them when the world has none (Host.Reset destroys them).</summary>
+		/// <summary>Makes them once; a scene builder calls it.</summary>
 		public static void Make()
 		{
-			if (holder)
+			if (Game)
 				return;
-			holder = new GameObject("Prefabs");
-			holder.SetActive(false);
-			Object.DontDestroyOnLoad(holder);
-			Game = BuildGame(holder.transform);
-			Dot = Ui.Picture("Dot", holder.transform, 0, 0, 20, 20).gameObject;
-			Message = Ui.Button("Message", holder.transform, string.Empty, null, 0, 0, 200, 50).gameObject;
+			Game = BuildGame();
+			Dot = Host.MakePrefab(Ui.Picture("Dot", null, 0, 0, 20, 20).gameObject);
+			Message = Ui.Button("Message", null, string.Empty, null, 0, 0, 200, 50).gameObject;
 			Message.AddComponent<MessageButton>();
 			Message.AddComponent<MessageButtonListener>();
+			Host.MakePrefab(Message);
 		}
 
 		static GameObject Thing(string name, Transform parent, Vector3 position, Vector3 size, string layer = null)
@@ -56,20 +52,22 @@ namespace GameStart
 			renderer.bounds = new Bounds(renderer.transform.position, size);
 		}
 
-		static GameObject BuildGame(Transform prefabs)
+		static GameObject BuildGame()
 		{
 			float r = BallRadius;
 			float halfLength = Length / 2;
 			float halfWidth = Width / 2;
 
-			GameObject glow = Thing("Glow", prefabs, Vector3.zero, Vector3.one * 3 * r);
+			GameObject glow = Host.MakePrefab(Thing("Glow", null, Vector3.zero, Vector3.one * 3 * r));
 
-			GameObject room = Thing("Room", prefabs, Vector3.zero, Vector3.zero);
+			GameObject room = Thing("Room", null, Vector3.zero, Vector3.zero);
 			FOGRoom fogRoom = room.AddComponent<FOGRoom>();
 			fogRoom.lights = Thing("Lights", room.transform, new Vector3(0, 1.5f, 0), new Vector3(3, 0.1f, 1.5f)).GetComponent<Renderer>();
 			fogRoom.Fake2DPlane = Thing("Fake2DPlane", room.transform, new Vector3(0, -0.1f, 0), new Vector3(4, 0.01f, 2.5f)).GetComponent<Renderer>();
 
-			GameObject table = Thing("Table", prefabs, Vector3.zero, Vector3.zero);
+			Host.MakePrefab(room);
+
+			GameObject table = Thing("Table", null, Vector3.zero, Vector3.zero);
 			FOGTable fogTable = table.AddComponent<FOGTable>();
 			Transform points = table.transform;
 			fogTable.mainBallPoint = Thing("MainBallPoint", points, new Vector3(-halfLength / 2, r, 0), Vector3.zero).transform;
@@ -94,13 +92,15 @@ namespace GameStart
 			fogTable._3x2SizeAndZ = new Vector2(0.95f, 3);
 			fogTable._4x3SizeAndZ = new Vector2(1.07f, 3);
 			fogTable.WebVersionSizeAndZ = new Vector2(0.8f, 3);
+			Host.MakePrefab(table);
 
 			// Its position becomes the offset under the cue's parent, which looks along the aim: behind
 			// the ball, tip a little off it.
-			GameObject cue = Thing("CuePrefab", prefabs, new Vector3(0, 0, -0.73f - 2 * r), new Vector3(0.03f, 0.03f, 1.45f));
+			GameObject cue = Thing("CuePrefab", null, new Vector3(0, 0, -0.73f - 2 * r), new Vector3(0.03f, 0.03f, 1.45f));
 			cue.AddComponent<FOGCue>();
+			Host.MakePrefab(cue);
 
-			GameObject root = Thing("Game", prefabs, Vector3.zero, Vector3.zero);
+			GameObject root = Thing("Game", null, Vector3.zero, Vector3.zero);
 			Transform t = root.transform;
 			Renderer bed = Thing("Bed", t, Vector3.zero, new Vector3(Length + 0.2f, 0.02f, Width + 0.2f), "Graund").GetComponent<Renderer>();
 
@@ -179,7 +179,7 @@ namespace GameStart
 			CueController cueController = root.AddComponent<CueController>();
 			cueController.collisionSphere = collisionSphere;
 			cueController.cueMaxDisplacement = 0.3f;
-			return root;
+			return Host.MakePrefab(root);
 		}
 
 		static void Ball(int id, Transform parent, Vector3 position)
