@@ -13,8 +13,10 @@ namespace UnityEngine.EventSystems
 	public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
 	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
 
+	// UI components live on a RectTransform.
 	public class UIBehaviour : MonoBehaviour
 	{
+		internal override void OnAttach() { gameObject.MakeRect(); }
 		public virtual bool IsActive() { return isActiveAndEnabled; }
 	}
 

@@ -96,7 +96,7 @@ namespace UnityEngine
 
 	internal static class Engine
 	{
-		internal class Load { internal int index; internal string name; internal bool additive; internal AsyncOperation op; }
+		internal class Load { internal int index; internal string name; internal bool additive; internal AsyncOperation op; internal double at; }
 
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<KeyValuePair<Object, double>> toDestroy = new List<KeyValuePair<Object, double>>();
@@ -392,20 +392,22 @@ namespace UnityEngine
 			}
 		}
 
-		// Scenes: loads wait for the end of the frame (at once between frames); the last of a frame's loads wins.
+		// Scenes: a load happens at the end of the frame (at once between frames), an asynchronous one
+		// after AsyncLoadSeconds of unscaled time; a later load replaces one not yet done.
+		internal const double AsyncLoadSeconds = 2;
+
 		internal static void QueueLoad(int index, string name, bool additive, AsyncOperation op)
 		{
 			if (!additive) loads.RemoveAll(l => !l.additive);
-			loads.Add(new Load { index = index, name = name, additive = additive, op = op });
+			loads.Add(new Load { index = index, name = name, additive = additive, op = op, at = Time.unscaledNow + (op == null ? 0 : AsyncLoadSeconds) });
 			if (!inFrame) LoadPending();
 		}
 
 		internal static void LoadPending()
 		{
-			while (loads.Count > 0)
+			for (Load l; (l = loads.Find(x => x.at <= Time.unscaledNow + 1e-9)) != null;)
 			{
-				Load l = loads[0];
-				loads.RemoveAt(0);
+				loads.Remove(l);
 				if (!SceneRegistry.TryGet(ref l.index, ref l.name, out Action build))
 				{
 					Debug.LogError("Scene '" + (l.name ?? l.index.ToString()) + "' couldn't be loaded because it has not been added to the build settings");

@@ -6,12 +6,12 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public bool enabled { get; set; } = true;
-		// The size of the bounds, given where the object is made (there is no mesh).
+		// The size of the bounds, given where the object is made (there is no mesh); the centre follows the transform.
 		public Vector3 size { get; set; } = Vector3.one;
 		public Material sharedMaterial { get; set; }
 		public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
 		public Material[] materials { get { return new[] { sharedMaterial }; } set { sharedMaterial = value.Length > 0 ? value[0] : null; } }
-		public Bounds bounds { get { return new Bounds(transform.position, size); } }
+		public Bounds bounds { get { return new Bounds(transform.position, size); } set { size = value.size; } }
 		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 		public int sortingOrder { get; set; }
 	}

@@ -50,7 +50,6 @@ namespace UnityEngine.UI
 		public Color color { get; set; } = Color.white;
 		public bool raycastTarget { get; set; } = true;
 		public RectTransform rectTransform { get { return gameObject.MakeRect(); } }
-		internal override void OnAttach() { gameObject.MakeRect(); }
 	}
 
 	public class MaskableGraphic : Graphic { }
