@@ -15,7 +15,6 @@ namespace UnityEngine
 		public override string name { get { return go.name; } set { go.name = value; } }
 		internal virtual void OnAttach() { }
 
-		public bool CompareTag(string tag) { return go.tag == tag; }
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return go.GetComponent(type); }
 		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
@@ -23,7 +22,6 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>(bool includeInactive) { return go.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
 		public void SendMessage(string methodName) { go.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value, options); }
@@ -67,27 +65,9 @@ namespace UnityEngine
 		public void StopCoroutine(string methodName) { Coroutines.Stop(this, r => r.name == methodName); }
 		public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, r => r.root == routine); }
 		public void StopCoroutine(Coroutine routine) { Coroutines.Stop(this, r => routine != null && r == routine.routine); }
-		public void StopAllCoroutines() { Coroutines.Stop(this, r => r.name == null || !r.name.StartsWith("\u0001")); }
-
-		public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, -1); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Coroutines.Start(this, Invoker(methodName, time, repeatRate), "\u0001" + methodName); }
-		public void CancelInvoke() { Coroutines.Stop(this, r => r.name != null && r.name.StartsWith("\u0001")); }
-		public void CancelInvoke(string methodName) { Coroutines.Stop(this, r => r.name == "\u0001" + methodName); }
-		IEnumerator Invoker(string methodName, float time, float repeatRate)
-		{
-			yield return new WaitForSeconds(time);
-			while (true)
-			{
-				Engine.Call(this, methodName, null, false);
-				if (repeatRate < 0) yield break;
-				yield return new WaitForSeconds(repeatRate);
-			}
-		}
 	}
 
-	public enum Space { World, Self }
-
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Transform parentT;
 		internal readonly List<Transform> children = new List<Transform>();
@@ -99,7 +79,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
 		public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
 		public Vector3 localScale { get { return localScl; } set { localScl = value; } }
-		public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
 		public Vector3 position
 		{
 			get { return parentT == null ? localPos : parentT.TransformPoint(localPos); }
@@ -112,9 +91,7 @@ namespace UnityEngine
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale { get { return parentT == null ? localScl : Vector3.Scale(parentT.lossyScale, localScl); } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
+		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
@@ -127,36 +104,9 @@ namespace UnityEngine
 			return new Vector3(Divide(q.x, localScl.x), Divide(q.y, localScl.y), Divide(q.z, localScl.z));
 		}
 		static float Divide(float a, float b) { return b == 0 ? 0 : a / b; }
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-
-		public void Translate(Vector3 translation, Space relativeTo = Space.Self) { position += relativeTo == Space.Self ? TransformDirection(translation) : translation; }
-		public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
-		{
-			Quaternion q = Quaternion.Euler(eulers);
-			if (relativeTo == Space.Self) localRot = localRot * q; else rotation = q * rotation;
-		}
-		public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
-		{
-			if (relativeTo == Space.Self) axis = TransformDirection(axis);
-			rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-		}
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
-		}
-		public void LookAt(Transform target) { LookAt(target.position); }
-		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
-		public void LookAt(Vector3 worldPosition, Vector3 worldUp) { if (worldPosition != position) rotation = Quaternion.LookRotation(worldPosition - position, worldUp); }
 
 		public Transform parent { get { return parentT; } set { SetParent(value); } }
-		public Transform root { get { return parentT == null ? this : parentT.root; } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
 		public void SetAsLastSibling() { if (parentT != null) { parentT.children.Remove(this); parentT.children.Add(this); } }
-		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
 		// Finds a child by name or by a path of names, inactive ones too.
 		public Transform Find(string name)
@@ -237,13 +187,5 @@ namespace UnityEngine
 			sizeDelta = s;
 		}
 
-		public void GetWorldCorners(Vector3[] fourCornersArray)
-		{
-			Rect r = rect;
-			fourCornersArray[0] = TransformPoint(new Vector3(r.xMin, r.yMin));
-			fourCornersArray[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
-			fourCornersArray[2] = TransformPoint(new Vector3(r.xMax, r.yMax));
-			fourCornersArray[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
-		}
 	}
 }

@@ -15,22 +15,13 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public sealed class WaitForSecondsRealtime : YieldInstruction
-	{
-		internal readonly float seconds;
-		public WaitForSecondsRealtime(float time) { seconds = time; }
-	}
 
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public float progress { get { return isDone ? 1 : 0; } }
-		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
 	}
 
 	internal sealed class Routine
@@ -98,7 +89,6 @@ namespace UnityEngine
 				r.wait = y;
 				r.frame = Time.frameCount;
 				if (y is WaitForSeconds w) r.until = Time.now + w.seconds;
-				if (y is WaitForSecondsRealtime wr) r.until = Time.unscaledNow + wr.seconds;
 				return;
 			}
 		}
@@ -114,7 +104,6 @@ namespace UnityEngine
 				if (w is WaitForEndOfFrame) ready = endOfFrame;
 				else if (endOfFrame || r.frame >= Time.frameCount) ready = false;
 				else if (w is WaitForSeconds) ready = Time.now >= r.until - 1e-9;
-				else if (w is WaitForSecondsRealtime) ready = Time.unscaledNow >= r.until - 1e-9;
 				else if (w is AsyncOperation op) ready = op.isDone;
 				else if (w is Coroutine c) ready = c.routine.done;
 				else ready = true;

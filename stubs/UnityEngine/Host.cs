@@ -419,7 +419,6 @@ namespace UnityEngine
 						if (g.transform.parentT == null && !g.keep) DestroyNow(g);
 					Application.loadedLevel = l.index;
 					Application.loadedLevelName = l.name;
-					Time.levelLoadedAt = Time.now;
 				}
 				Build(build);
 				if (l.op != null) l.op.isDone = true;

@@ -11,25 +11,19 @@ namespace UnityEngine
 	public static class Time
 	{
 		internal const double Frame = 1.0 / 60;
-		internal static double now, unscaledNow, fixedNow, levelLoadedAt;
+		internal static double now, unscaledNow, fixedNow;
 		internal static bool inFixed;
-		static float delta, unscaledDelta;
+		static float delta;
 
 		public static float fixedDeltaTime = 0.02f;
 		public static float timeScale = 1;
 		public static int frameCount { get; private set; }
 		public static float time { get { return (float)(inFixed ? fixedNow : now); } }
 		public static float deltaTime { get { return inFixed ? fixedDeltaTime : delta; } }
-		public static float unscaledTime { get { return (float)unscaledNow; } }
-		public static float unscaledDeltaTime { get { return unscaledDelta; } }
-		public static float fixedTime { get { return (float)fixedNow; } }
-		public static float realtimeSinceStartup { get { return (float)unscaledNow; } }
-		public static float timeSinceLevelLoad { get { return (float)(now - levelLoadedAt); } }
 
 		internal static void Advance()
 		{
 			frameCount++;
-			unscaledDelta = (float)Frame;
 			unscaledNow += Frame;
 			delta = (float)Frame * timeScale;
 			now += Frame * timeScale;
@@ -37,8 +31,8 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			now = unscaledNow = fixedNow = levelLoadedAt = 0;
-			delta = unscaledDelta = 0;
+			now = unscaledNow = fixedNow = 0;
+			delta = 0;
 			frameCount = 0;
 			timeScale = 1;
 			fixedDeltaTime = 0.02f;
@@ -59,7 +53,6 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
@@ -68,28 +61,17 @@ namespace UnityEngine
 	// Keys and the pointer as the host sets them; each simulated change shows on the next frame.
 	public static class Input
 	{
-		static HashSet<KeyCode> pendingKeys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
+		static HashSet<KeyCode> pendingKeys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>();
 		static readonly Queue<KeyValuePair<Vector3, bool>> pointer = new Queue<KeyValuePair<Vector3, bool>>();
 		static Vector3 position, lastPosition;
 		static bool down, wasDown;
 
-		public static bool touchSupported { get { return true; } }
 		public static Vector3 mousePosition { get { return position; } }
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-		public static bool GetKey(KeyCode key) { return keysDown.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
-		public static bool anyKeyDown { get { return keysDown.Count > 0 || GetMouseButtonDown(0); } }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && down && !wasDown; }
 		public static bool GetMouseButton(int button) { return button == 0 && down; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && !down && wasDown; }
-		public static float GetAxis(string axisName)
-		{
-			if (axisName == "Mouse X") return (position.x - lastPosition.x) * 0.1f;
-			if (axisName == "Mouse Y") return (position.y - lastPosition.y) * 0.1f;
-			return 0;
-		}
 		public static int touchCount { get { return down || wasDown ? 1 : 0; } }
-		public static Touch[] touches { get { return touchCount == 0 ? new Touch[0] : new[] { GetTouch(0) }; } }
 		public static Touch GetTouch(int index)
 		{
 			if (index >= touchCount) throw new ArgumentException("Index out of bounds.");
@@ -106,7 +88,6 @@ namespace UnityEngine
 
 		internal static void NextFrame()
 		{
-			keysUp = keysDown;
 			keysDown = pendingKeys;
 			pendingKeys = new HashSet<KeyCode>();
 			wasDown = down;
@@ -123,7 +104,6 @@ namespace UnityEngine
 		{
 			pendingKeys.Clear();
 			keysDown.Clear();
-			keysUp.Clear();
 			pointer.Clear();
 			position = lastPosition = Vector3.zero;
 			down = wasDown = false;
@@ -140,13 +120,11 @@ namespace UnityEngine
 	{
 		public static int width { get; private set; } = 1280;
 		public static int height { get; private set; } = 720;
-		public static bool fullScreen { get; set; } = true;
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 		public static void SetResolution(int width, int height, bool fullscreen)
 		{
 			Screen.width = width;
 			Screen.height = height;
-			fullScreen = fullscreen;
 		}
 	}
 
@@ -162,11 +140,6 @@ namespace UnityEngine
 	{
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return true; } }
-		public static string version { get { return "1.0"; } }
-		public static string persistentDataPath { get { return Path.GetTempPath(); } }
-		public static int targetFrameRate { get; set; } = -1;
 		public static int loadedLevel { get; internal set; }
 		public static string loadedLevelName { get; internal set; } = string.Empty;
 
@@ -199,7 +172,6 @@ namespace UnityEngine
 	public static class SystemInfo
 	{
 		public static string deviceModel { get { return "Android Phone"; } }
-		public static string deviceUniqueIdentifier { get { return "0000000000000000"; } }
 	}
 
 	// One file; its path from PLAYERPREFS_FILE (default: the temp folder). Every change is written.
@@ -255,7 +227,6 @@ namespace UnityEngine
 		public static float GetFloat(string key, float defaultValue = 0) { return Get(key, defaultValue); }
 		public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); Save(); }
 		public static void DeleteAll() { Values.Clear(); Save(); }
 
 		public static void Save()
@@ -280,8 +251,6 @@ namespace UnityEngine
 			Host.exceptions.Add(exception);
 			Log("Exception: " + exception);
 		}
-		public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0) { }
 	}
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
@@ -315,12 +284,6 @@ namespace UnityEngine
 
 		public static int NameToLayer(string layerName) { return string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(Names, layerName); }
 		public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? Names[layer] ?? string.Empty : string.Empty; }
-		public static int GetMask(params string[] layerNames)
-		{
-			int m = 0;
-			foreach (string n in layerNames) if (NameToLayer(n) >= 0) m |= 1 << NameToLayer(n);
-			return m;
-		}
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -334,9 +297,6 @@ namespace UnityEngine
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class SerializeField : Attribute { }
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class HideInInspector : Attribute { }
 
 	public abstract class PropertyAttribute : Attribute { }
 
@@ -389,10 +349,6 @@ namespace UnityEngine
 		readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 		public float speed { get; set; } = 1;
 		public void SetBool(string name, bool value) { parameters[name] = value; }
-		public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && (bool)v; }
-		public void SetFloat(string name, float value) { parameters[name] = value; }
-		public float GetFloat(string name) { return parameters.TryGetValue(name, out object v) ? (float)v : 0; }
-		public void SetTrigger(string name) { parameters[name] = true; }
 	}
 
 	public static class Social

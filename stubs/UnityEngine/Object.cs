@@ -41,8 +41,9 @@ namespace UnityEngine
 
 		public static void DontDestroyOnLoad(Object target)
 		{
-			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-			if (go) go.transform.root.gameObject.keep = true;
+			Transform t = (target as GameObject ?? (target as Component)?.gameObject)?.transform;
+			while (t && t.parent) t = t.parent;
+			if (t) t.gameObject.keep = true;
 		}
 
 		// Only objects active in the hierarchy are found.
@@ -92,7 +93,6 @@ namespace UnityEngine
 			Engine.Refresh(this);
 		}
 
-		public bool CompareTag(string tag) { return this.tag == tag; }
 
 		internal void Attach(Component c)
 		{
@@ -161,15 +161,6 @@ namespace UnityEngine
 			found.AddRange(GetComponents<T>());
 			foreach (Transform child in t.children) child.gameObject.Collect(found, includeInactive);
 		}
-		public T GetComponentInParent<T>()
-		{
-			for (Transform p = t; p != null; p = p.parentT)
-			{
-				T c = p.gameObject.GetComponent<T>();
-				if (c != null && p.gameObject.activeInHierarchy) return c;
-			}
-			return default(T);
-		}
 
 		// Calls the method of that name on every MonoBehaviour here, whatever its access.
 		public void SendMessage(string methodName) { Engine.Send(this, methodName, null, SendMessageOptions.RequireReceiver); }
@@ -194,7 +185,5 @@ namespace UnityEngine
 			}
 			return Engine.objects.Find(g => g.name == name && g.activeInHierarchy);
 		}
-		public static GameObject FindWithTag(string tag) { return Engine.objects.Find(g => g.tag == tag && g.activeInHierarchy); }
-		public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.objects.FindAll(g => g.tag == tag && g.activeInHierarchy).ToArray(); }
 	}
 }

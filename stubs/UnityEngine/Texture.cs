@@ -5,8 +5,6 @@ using System.IO;
 
 namespace UnityEngine
 {
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-
 	public class Texture : Object
 	{
 		public virtual int width { get { return 0; } }
@@ -18,14 +16,8 @@ namespace UnityEngine
 		int w, h;
 		Color[] pixels;
 
-		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
-		{
-			this.format = format;
-			Resize(width, height);
-		}
+		public Texture2D(int width, int height) { Resize(width, height); }
 
-		public TextureFormat format { get; private set; }
 		public override int width { get { return w; } }
 		public override int height { get { return h; } }
 
@@ -47,8 +39,6 @@ namespace UnityEngine
 
 		// Rows from the bottom, as in Unity.
 		public Color[] GetPixels() { return (Color[])pixels.Clone(); }
-		public Color GetPixel(int x, int y) { return pixels[Mathf.Clamp(y, 0, h - 1) * w + Mathf.Clamp(x, 0, w - 1)]; }
-		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < w && y < h) pixels[y * w + x] = color; }
 		public void SetPixels(Color[] colors)
 		{
 			if (colors.Length < w * h) throw new ArgumentException("Texture2D.SetPixels: size of data to be filled was larger than the size of data available");
@@ -59,8 +49,8 @@ namespace UnityEngine
 		// The screen is blank: the area read comes out black.
 		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
 		{
-			for (int y = 0; y < (int)source.height; y++)
-				for (int x = 0; x < (int)source.width; x++) SetPixel(destX + x, destY + y, Color.black);
+			for (int y = destY; y < destY + (int)source.height && y < h; y++)
+				for (int x = destX; x < destX + (int)source.width && x < w; x++) pixels[y * w + x] = Color.black;
 		}
 
 		public byte[] EncodeToPNG()
@@ -97,39 +87,19 @@ namespace UnityEngine
 		public Texture2D texture { get; private set; }
 		public Rect rect { get; private set; }
 		public Vector2 pivot { get; private set; }
-		public float pixelsPerUnit { get; private set; }
 
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100)
 		{
-			return new Sprite { texture = texture, rect = rect, pivot = Vector2.Scale(pivot, rect.size), pixelsPerUnit = pixelsPerUnit, name = texture ? texture.name : string.Empty };
+			return new Sprite { texture = texture, rect = rect, pivot = Vector2.Scale(pivot, rect.size), name = texture ? texture.name : string.Empty };
 		}
-	}
-
-	public class Shader : Object
-	{
-		public static Shader Find(string name) { return new Shader { name = name }; }
 	}
 
 	public class Material : Object
 	{
-		public Shader shader { get; set; }
 		public Color color { get; set; } = Color.white;
-		public Texture mainTexture { get; set; }
-		public Material(Shader shader) { this.shader = shader; }
-		public Material(Material source)
-		{
-			name = source.name;
-			shader = source.shader;
-			color = source.color;
-			mainTexture = source.mainTexture;
-		}
 	}
 
-	public class Font : Object
-	{
-		public Font() { }
-		public Font(string name) { this.name = name; }
-	}
+	public class Font : Object { }
 
 	public class TextAsset : Object
 	{
@@ -150,7 +120,7 @@ namespace UnityEngine
 		{
 			if (systemTypeInstance == typeof(Material))
 			{
-				if (!materials.TryGetValue(path, out Material m)) materials[path] = m = new Material((Shader)null) { name = path };
+				if (!materials.TryGetValue(path, out Material m)) materials[path] = m = new Material { name = path };
 				return m;
 			}
 			string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".txt");

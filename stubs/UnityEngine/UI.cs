@@ -13,7 +13,6 @@ namespace UnityEngine.Events
 	{
 		internal List<Delegate> calls = new List<Delegate>();
 
-		public void RemoveAllListeners() { calls.Clear(); }
 
 		// A copy for Instantiate: listeners on objects of the cloned tree go to their copies.
 		internal UnityEventBase Copy(Dictionary<object, object> map)
@@ -28,7 +27,6 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) { calls.Add(call); }
-		public void RemoveListener(UnityAction call) { calls.Remove(call); }
 		public void Invoke() { foreach (UnityAction call in calls.ToArray()) call(); }
 	}
 
@@ -36,7 +34,6 @@ namespace UnityEngine.Events
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) { calls.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
 		public void Invoke(T0 arg0) { foreach (UnityAction<T0> call in calls.ToArray()) call(arg0); }
 	}
 }
@@ -48,7 +45,6 @@ namespace UnityEngine.UI
 	public class Graphic : UIBehaviour
 	{
 		public Color color { get; set; } = Color.white;
-		public bool raycastTarget { get; set; } = true;
 		public RectTransform rectTransform { get { return gameObject.MakeRect(); } }
 	}
 
@@ -64,15 +60,12 @@ namespace UnityEngine.UI
 	public class Image : MaskableGraphic
 	{
 		public Sprite sprite { get; set; }
-		public float fillAmount { get; set; } = 1;
 	}
 
 	public struct ColorBlock
 	{
 		public Color normalColor { get; set; }
-		public Color highlightedColor { get; set; }
 		public Color pressedColor { get; set; }
-		public Color disabledColor { get; set; }
 		public static ColorBlock defaultColorBlock
 		{
 			get
@@ -80,45 +73,32 @@ namespace UnityEngine.UI
 				return new ColorBlock
 				{
 					normalColor = Color.white,
-					highlightedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f, 1),
 					pressedColor = new Color(0.78431374f, 0.78431374f, 0.78431374f, 1),
-					disabledColor = new Color(0.78431374f, 0.78431374f, 0.78431374f, 0.5019608f),
 				};
 			}
 		}
 	}
 
-	public struct SpriteState
-	{
-		public Sprite highlightedSprite { get; set; }
-		public Sprite pressedSprite { get; set; }
-		public Sprite disabledSprite { get; set; }
-	}
+	public struct SpriteState { }
 
 	public class Selectable : UIBehaviour
 	{
 		public bool interactable { get; set; } = true;
 		public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
 		public SpriteState spriteState { get; set; }
-		public Graphic targetGraphic { get; set; }
-		public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
 		public virtual bool IsInteractable() { return interactable; }
 	}
 
-	public class Button : Selectable, IPointerClickHandler
+	public class Button : Selectable
 	{
 		[Serializable]
 		public class ButtonClickedEvent : UnityEvent { }
 
 		public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
 
-		public virtual void OnPointerClick(PointerEventData eventData)
-		{
-			if (IsActive() && IsInteractable()) onClick.Invoke();
-		}
 	}
 
-	public class Toggle : Selectable, IPointerClickHandler
+	public class Toggle : Selectable
 	{
 		[Serializable]
 		public class ToggleEvent : UnityEvent<bool> { }
@@ -136,10 +116,6 @@ namespace UnityEngine.UI
 			}
 		}
 
-		public virtual void OnPointerClick(PointerEventData eventData)
-		{
-			if (IsActive() && IsInteractable()) isOn = !isOn;
-		}
 	}
 
 	public class Slider : Selectable
@@ -155,7 +131,6 @@ namespace UnityEngine.UI
 		public float maxValue { get { return max; } set { max = value; Set(current); } }
 		public bool wholeNumbers { get { return whole; } set { whole = value; Set(current); } }
 		public float value { get { return whole ? Mathf.Round(current) : current; } set { Set(value); } }
-		public float normalizedValue { get { return Mathf.InverseLerp(min, max, value); } set { Set(Mathf.Lerp(min, max, value)); } }
 
 		// Clamped to min..max, rounded for whole numbers; onValueChanged only on a change.
 		void Set(float input)
@@ -181,19 +156,14 @@ namespace UnityEngine.UI
 		string current = string.Empty;
 		public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
 		public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
-		public int characterLimit { get; set; }
-		public Text textComponent { get; set; }
-		public Graphic placeholder { get; set; }
 		public string text
 		{
 			get { return current; }
 			set
 			{
 				string v = value ?? string.Empty;
-				if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
 				if (v == current) return;
 				current = v;
-				if (textComponent) textComponent.text = v;
 				onValueChanged.Invoke(v);
 			}
 		}
