@@ -76,13 +76,14 @@ namespace UnityEngine
 
 		internal Transform() { }
 
-		public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
+		internal virtual Vector3 LocalPos { get { return localPos; } set { localPos = value; } }
+		public Vector3 localPosition { get { return LocalPos; } set { LocalPos = value; } }
 		public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
 		public Vector3 localScale { get { return localScl; } set { localScl = value; } }
 		public Vector3 position
 		{
-			get { return parentT == null ? localPos : parentT.TransformPoint(localPos); }
-			set { localPos = parentT == null ? value : parentT.InverseTransformPoint(value); }
+			get { return parentT == null ? LocalPos : parentT.TransformPoint(LocalPos); }
+			set { LocalPos = parentT == null ? value : parentT.InverseTransformPoint(value); }
 		}
 		public Quaternion rotation
 		{
@@ -95,12 +96,12 @@ namespace UnityEngine
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
-			Vector3 q = localRot * Vector3.Scale(localScl, p) + localPos;
+			Vector3 q = localRot * Vector3.Scale(localScl, p) + LocalPos;
 			return parentT == null ? q : parentT.TransformPoint(q);
 		}
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
-			Vector3 q = Quaternion.Inverse(localRot) * ((parentT == null ? p : parentT.InverseTransformPoint(p)) - localPos);
+			Vector3 q = Quaternion.Inverse(localRot) * ((parentT == null ? p : parentT.InverseTransformPoint(p)) - LocalPos);
 			return new Vector3(Divide(q.x, localScl.x), Divide(q.y, localScl.y), Divide(q.z, localScl.z));
 		}
 		static float Divide(float a, float b) { return b == 0 ? 0 : a / b; }
@@ -163,10 +164,13 @@ namespace UnityEngine
 			return new Vector2(r.x + r.width * a.x, r.y + r.height * a.y);
 		}
 
-		public Vector2 anchoredPosition
+		// As in Unity the anchored position is kept: the local position follows the parent's rect.
+		Vector2 anchored;
+		public Vector2 anchoredPosition { get { return anchored; } set { anchored = value; } }
+		internal override Vector3 LocalPos
 		{
-			get { return (Vector2)localPos - AnchorReference(); }
-			set { Vector2 a = AnchorReference(); localPos = new Vector3(a.x + value.x, a.y + value.y, localPos.z); }
+			get { Vector2 a = AnchorReference() + anchored; return new Vector3(a.x, a.y, localPos.z); }
+			set { localPos = value; anchored = (Vector2)value - AnchorReference(); }
 		}
 
 		public Rect rect
@@ -186,6 +190,5 @@ namespace UnityEngine
 			s[i] = size - ParentSize()[i] * (anchorMax[i] - anchorMin[i]);
 			sizeDelta = s;
 		}
-
 	}
 }

@@ -298,7 +298,7 @@ namespace UnityEngine
 				if (parent != null) t.SetParentRaw(parent);
 				else
 				{
-					t.localPos = source.transform.position;
+					t.LocalPos = source.transform.position;
 					t.localRot = source.transform.rotation;
 				}
 				if (place)

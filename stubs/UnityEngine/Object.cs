@@ -93,7 +93,6 @@ namespace UnityEngine
 			Engine.Refresh(this);
 		}
 
-
 		internal void Attach(Component c)
 		{
 			c.go = this;
@@ -120,10 +119,10 @@ namespace UnityEngine
 			if (t is RectTransform rt) return rt;
 			rt = new RectTransform();
 			rt.go = this;
-			rt.localPos = t.localPos;
 			rt.localRot = t.localRot;
 			rt.localScl = t.localScl;
 			rt.parentT = t.parentT;
+			rt.LocalPos = t.localPos;
 			if (t.parentT != null) t.parentT.children[t.parentT.children.IndexOf(t)] = rt;
 			rt.children.AddRange(t.children);
 			foreach (Transform child in rt.children) child.parentT = rt;
