@@ -15,9 +15,7 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-
 
 	public class AsyncOperation : YieldInstruction
 	{

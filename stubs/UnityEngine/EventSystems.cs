@@ -1,6 +1,5 @@
 // Stands in for UnityEngine.EventSystems: pointer events reach the handlers on the object they are sent to.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
 {
@@ -15,7 +14,6 @@ namespace UnityEngine.EventSystems
 	public class UIBehaviour : MonoBehaviour
 	{
 		internal override void OnAttach() { gameObject.MakeRect(); }
-		public virtual bool IsActive() { return isActiveAndEnabled; }
 	}
 
 	public class EventSystem : UIBehaviour
@@ -27,13 +25,10 @@ namespace UnityEngine.EventSystems
 	public class BaseEventData
 	{
 		public BaseEventData(EventSystem eventSystem) { }
-		public bool used { get; private set; }
-		public void Use() { used = true; }
 	}
 
 	public class PointerEventData : BaseEventData
 	{
-
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 		public Vector2 position { get; set; }
 	}
@@ -60,6 +55,5 @@ namespace UnityEngine.EventSystems
 				}
 			return any;
 		}
-
 	}
 }

@@ -1,4 +1,4 @@
-// Stands in for Unity's value types and math: Vector2/3, Quaternion, Color, Rect, Bounds, Ray, Plane, Mathf, Random.
+// Stands in for Unity's value types and math: Vector2/3, Quaternion, Color, Rect, Bounds, Mathf, Random.
 using System;
 using System.Globalization;
 
@@ -110,8 +110,6 @@ namespace UnityEngine
 			set { this = Euler(value); }
 		}
 
-
-
 		public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
 		public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
 		public static Quaternion Normalize(Quaternion q)
@@ -206,8 +204,6 @@ namespace UnityEngine
 		public void Encapsulate(Vector3 point) { SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point)); }
 		public void Expand(float amount) { extents += Vector3.one * (amount * 0.5f); }
 	}
-
-
 
 	public static class Mathf
 	{

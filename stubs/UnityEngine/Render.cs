@@ -8,7 +8,6 @@ namespace UnityEngine
 		public Vector3 size { get; set; } = Vector3.one;
 		public Material material { get; set; }
 		public Bounds bounds { get { return new Bounds(transform.position, size); } set { size = value.size; } }
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 	}
 
 	public class MeshRenderer : Renderer { }

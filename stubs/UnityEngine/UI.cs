@@ -13,7 +13,6 @@ namespace UnityEngine.Events
 	{
 		internal List<Delegate> calls = new List<Delegate>();
 
-
 		// A copy for Instantiate: listeners on objects of the cloned tree go to their copies.
 		internal UnityEventBase Copy(Dictionary<object, object> map)
 		{
@@ -48,16 +47,12 @@ namespace UnityEngine.UI
 		public RectTransform rectTransform { get { return gameObject.MakeRect(); } }
 	}
 
-	public class MaskableGraphic : Graphic { }
-
-	public class Text : MaskableGraphic
+	public class Text : Graphic
 	{
 		public string text { get; set; } = string.Empty;
-		public Font font { get; set; }
-		public int fontSize { get; set; } = 14;
 	}
 
-	public class Image : MaskableGraphic
+	public class Image : Graphic
 	{
 		public Sprite sprite { get; set; }
 	}
@@ -86,7 +81,6 @@ namespace UnityEngine.UI
 		public bool interactable { get; set; } = true;
 		public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
 		public SpriteState spriteState { get; set; }
-		public virtual bool IsInteractable() { return interactable; }
 	}
 
 	public class Button : Selectable
@@ -95,7 +89,6 @@ namespace UnityEngine.UI
 		public class ButtonClickedEvent : UnityEvent { }
 
 		public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
-
 	}
 
 	public class Toggle : Selectable
@@ -115,7 +108,6 @@ namespace UnityEngine.UI
 				onValueChanged.Invoke(on);
 			}
 		}
-
 	}
 
 	public class Slider : Selectable
@@ -174,9 +166,5 @@ namespace UnityEngine.UI
 		public RectTransform content { get; set; }
 	}
 
-	public class BaseMeshEffect : UIBehaviour { }
-
-	public class Shadow : BaseMeshEffect { }
-
-	public class Outline : Shadow { }
+	public class Outline : UIBehaviour { }
 }
