@@ -122,7 +122,7 @@ public class RulesTests : GameTest
 		tab.back = new GameObject("Back").AddComponent<Button>();
 		tab.forward = new GameObject("Forward").AddComponent<Button>();
 		tab.dots = new GameObject("Dots").AddComponent<DotSlider>();
-		tab.dots.slider = new GameObject("Slider").AddComponent<Slider>();
+		tab.dots.slider = new GameObject("Slider", typeof(RectTransform)).AddComponent<Slider>();
 		tab.dots.background = new GameObject("Background").AddComponent<RectTransform>();
 		tab.dots.handle = new GameObject("Handle").AddComponent<RectTransform>();
 		tab.dots.dotPrefab = new GameObject("Dot").AddComponent<RectTransform>().gameObject;
