@@ -138,8 +138,7 @@ namespace GameStart
 					target = candidate;
 			if (!target)
 				throw new ArgumentException("No active Button or Toggle named " + name);
-			Vector3 scale = target.transform.lossyScale;
-			if (!target.interactable || scale.x == 0 || scale.y == 0)
+			if (!target.interactable || !Visible(target.transform))
 			{
 				Console.WriteLine(name + " does not take a tap now");
 				return;
@@ -168,6 +167,12 @@ namespace GameStart
 			throw new ArgumentException("No active InputField in: " + string.Join(" ", words));
 		}
 
+		static bool Visible(Transform transform)
+		{
+			Vector3 scale = transform.lossyScale;
+			return scale.x != 0 && scale.y != 0;
+		}
+
 		static void Pointer<T>(string name, ExecuteEvents.EventFunction<T> handler, Vector3? position) where T : IEventSystemHandler
 		{
 			GameObject target = GameObject.Find(name);
@@ -178,10 +183,11 @@ namespace GameStart
 			ExecuteEvents.Execute(target, data, handler);
 		}
 
+		/// <summary>The texts on screen: active, enabled, not empty, not scaled to nothing.</summary>
 		static void Show()
 		{
 			foreach (Text text in Object.FindObjectsOfType<Text>())
-				if (text.enabled && !string.IsNullOrEmpty(text.text))
+				if (text.enabled && !string.IsNullOrEmpty(text.text) && Visible(text.transform))
 					Console.WriteLine(text.name + ": " + text.text.Replace("\n", " / "));
 			foreach (InputField field in Object.FindObjectsOfType<InputField>())
 				Console.WriteLine(field.name + ": [" + field.text + "]");

@@ -35,17 +35,18 @@ namespace GameStart
 			modelToUI.positionObj = "Cue";
 			modelToUI.rotationObj = "Cue";
 
-			GameObject topBar = Bar(canvas);
 			MainMenuInterfaceManager menu = Ui.Node("MenuManager", canvas).AddComponent<MainMenuInterfaceManager>();
 			float[] seconds = { 0.2f, 1, 1.5f, 2, 2, 0.5f, 0.5f, 1, 1, 20, 20, 3, 2, 2 };
 			foreach (MainMenuInterfaceManager.SFX sfx in Enum.GetValues(typeof(MainMenuInterfaceManager.SFX)))
 				Ui.Set(menu, sfx.ToString(), Ui.Clip(sfx.ToString(), seconds[(int)sfx]));
+			menu.switchMode = SwitchMode.NULL;
 			menu.mainMenuTargetPosition = new Vector2(0, height);
 			menu.subMenuTargetPosition = new Vector2(-width, 0);
 
 			GameObject namePanel = NamePanel(canvas);
 			GameObject profile = Profile(canvas, namePanel);
 			menu.mainMenu = MainMenu(canvas, menu);
+			GameObject topBar = Bar(menu.mainMenu);
 			menu.waitingLobby = Lobby(canvas, menu);
 			menu.gameOverMenu = GameOver(canvas, menu);
 			menu.inGameMenu = InGame(canvas);
@@ -142,10 +143,10 @@ namespace GameStart
 			return go;
 		}
 
-		static GameObject Bar(Transform canvas)
+		static GameObject Bar(Transform mainMenu)
 		{
 			// The bar itself waits, inactive, for the logo; it slides in when shown.
-			GameObject bar = Ui.Hidden(Ui.Node("Bar", Ui.Node("TopBar", canvas, 0, 0, width, height).transform, 0, height / 2 - 50, width, 100));
+			GameObject bar = Ui.Hidden(Ui.Node("Bar", Ui.Node("TopBar", mainMenu, 0, 0, width, height).transform, 0, height / 2 - 50, width, 100));
 			bar.transform.parent.gameObject.AddComponent<TopBar>().bar = Ui.Animation(bar, FOGAnimation.AnimationTransform.Translate, new Vector3(0, height / 2 + 50), new Vector3(0, height / 2 - 50), true);
 			Ui.Button("No Ads", bar.transform, "No Ads", delegate { FOGBiller.Buy(FOGBiller.NON_CONSUMABLE_NO_ADS); }, 440, 0, 200, 60)
 				.gameObject.AddComponent<HideOnPaid>().ads = true;
@@ -209,7 +210,7 @@ namespace GameStart
 			Ui.Animation(go, FOGAnimation.AnimationTransform.Translate, Vector3.zero, new Vector3(0, -height), false);
 			panel.quickMatchButton = Ui.Button("Quick Match", t, string.Empty, panel.OnPlay, 0, 60, 400, 100);
 			panel.quickMatchButton.onClick.AddListener(menu.SwitchToWaitingLobby);
-			panel.quickMatchText = panel.quickMatchButton.GetComponentInChildren<Text>();
+			panel.quickMatchText = panel.quickMatchButton.GetComponentInChildren<Text>(true);
 			// The fee covers the button: a tap pays through EntranceFee, or flashes when coins are short.
 			GameObject feeObject = Ui.Node("EntranceFee", t, 0, 60, 400, 100);
 			EntranceFee fee = feeObject.AddComponent<EntranceFee>();

@@ -177,6 +177,7 @@ namespace GameStart
 			tab.forward = Ui.Button("Page Forward", t, ">", tab.OnForward, 530, 0, 60, 60);
 			GameObject dots = Ui.Node("Dots", t, 0, -230, 100, 20);
 			DotSlider dotSlider = dots.AddComponent<DotSlider>();
+			tab.dots = dotSlider;
 			dotSlider.slider = dots.AddComponent<Slider>();
 			dotSlider.slider.interactable = false;
 			dotSlider.background = Ui.Node("Dots Background", dots.transform, 0, 0, 100, 20).GetComponent<RectTransform>();

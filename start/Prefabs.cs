@@ -49,7 +49,7 @@ namespace GameStart
 		/// <summary>The engine stand-in centres a renderer's bounds on its transform with this size.</summary>
 		static void Size(Renderer renderer, Vector3 size)
 		{
-			renderer.bounds = new Bounds(renderer.transform.position, size);
+			renderer.size = size;
 		}
 
 		static GameObject BuildGame()
@@ -94,9 +94,9 @@ namespace GameStart
 			fogTable.WebVersionSizeAndZ = new Vector2(0.8f, 3);
 			Host.MakePrefab(table);
 
-			// Its position becomes the offset under the cue's parent, which looks along the aim: behind
+			// Its position becomes the offset under the cue's parent, whose x axis is the aim: behind
 			// the ball, tip a little off it.
-			GameObject cue = Thing("CuePrefab", null, new Vector3(0, 0, -0.73f - 2 * r), new Vector3(0.03f, 0.03f, 1.45f));
+			GameObject cue = Thing("CuePrefab", null, new Vector3(-0.73f - 2 * r, 0, 0), new Vector3(1.45f, 0.03f, 0.03f));
 			cue.AddComponent<FOGCue>();
 			Host.MakePrefab(cue);
 
@@ -106,11 +106,12 @@ namespace GameStart
 
 			Transform balls = Thing("Balls", t, Vector3.zero, Vector3.zero).transform;
 			Vector3 headSpot = new Vector3(-halfLength / 2, r, 0);
-			Ball(0, balls, headSpot);
+			BallController[] ballControllers = new BallController[16];
+			ballControllers[0] = Ball(0, balls, headSpot);
 			float d = 2 * r * 1.02f;
 			for (int row = 0, k = 0; row < 5; row++)
 				for (int j = 0; j <= row; j++, k++)
-					Ball(rack[k], balls, new Vector3(halfLength / 2 + row * d * 0.866f, r, (j - row / 2f) * d));
+					ballControllers[rack[k]] = Ball(rack[k], balls, new Vector3(halfLength / 2 + row * d * 0.866f, r, (j - row / 2f) * d));
 
 			// Corner pockets sit on the corners, the middle ones on the long cushions' centres.
 			for (int i = 0; i < 6; i++)
@@ -177,12 +178,16 @@ namespace GameStart
 			root.AddComponent<KeepBallOnTable>().TableBoundsMesh = bed;
 
 			CueController cueController = root.AddComponent<CueController>();
+			cueController.ballController = ballControllers[0];
+			cueController.ballControllers = ballControllers;
+			cueController.ballRadius = r;
+			cueController.currentCamera = camera2D;
 			cueController.collisionSphere = collisionSphere;
 			cueController.cueMaxDisplacement = 0.3f;
 			return Host.MakePrefab(root);
 		}
 
-		static void Ball(int id, Transform parent, Vector3 position)
+		static BallController Ball(int id, Transform parent, Vector3 position)
 		{
 			GameObject go = Thing("Ball " + id, parent, position, Vector3.one * 2 * BallRadius, id == 0 ? "MainBall" : "Ball");
 			go.AddComponent<SphereCollider>().radius = BallRadius;
@@ -191,7 +196,9 @@ namespace GameStart
 			body.drag = 0.6f;
 			body.angularDrag = 0.6f;
 			body.useGravity = false;
-			go.AddComponent<BallController>().id = id;
+			BallController ball = go.AddComponent<BallController>();
+			ball.id = id;
+			return ball;
 		}
 	}
 }

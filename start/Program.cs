@@ -9,7 +9,7 @@ namespace GameStart
 		{
 			Commands.Boot();
 			string line;
-			while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+			while (!UnityEngine.Application.quitRequested && (line = Console.ReadLine()) != null && line.Trim() != "quit")
 			{
 				Console.WriteLine("> " + line);
 				Commands.Run(line);

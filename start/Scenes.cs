@@ -28,7 +28,7 @@ namespace GameStart
 		{
 			GameObject canvas = Ui.Node("Canvas", null, 0, 0, Screen.width, Screen.height);
 			canvas.SetActive(false);
-			canvas.transform.position = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+			canvas.AddComponent<Canvas>();
 			return canvas.transform;
 		}
 
