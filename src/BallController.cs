@@ -9,6 +9,10 @@ public class BallController : MonoBehaviour {
 	[System.NonSerialized] public BallController firstHit;
 	[System.NonSerialized] public Vector3 follow;
 
+	void Awake() {
+		initialPosition = transform.position;
+	}
+
 	// Pockets are the only triggers on the table.
 	void OnTriggerEnter(Collider other) {
 		Debug.Log("Ball " + id + " is in a pocket");

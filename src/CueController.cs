@@ -24,7 +24,7 @@ public class CueController : MonoBehaviour {
 	[System.NonSerialized] public bool allIsSleeping = true;
 	[System.NonSerialized] public bool isTutorial;
 	[System.NonSerialized] public bool ballInHand;
-	[System.NonSerialized] public Vector3 aim = Vector3.right;
+	[System.NonSerialized] public Vector3 aim = Vector3.forward;
 	[System.NonSerialized] public List<Vector3> pockets = new List<Vector3>();
 
 	CameraProjectionChange cameraChange;
@@ -35,13 +35,23 @@ public class CueController : MonoBehaviour {
 	Vector3 cueRest;
 	bool shotInProgress;
 	bool movingBall;
+	InGameScreen inGameScreen;
 	LearnToPlay learnToPlay;
+	float tutorialStart;
 	int tutorialStep;
 
 	void Awake() {
+		ballControllers = GetComponentsInChildren<BallController>();
+		foreach (BallController ball in ballControllers)
+		{
+			if (ball.id == 0)
+				ballController = ball;
+		}
+		ballRadius = ballController.GetComponent<Renderer>().bounds.extents.x;
 		gameManager = MultiplayerManager.instance.gameManager;
 		isTutorial = MultiplayerManager.instance.tutorialMode;
 		cameraChange = GetComponentInChildren<CameraProjectionChange>();
+		currentCamera = cameraChange._2D;
 		GameObject spinControl = FindObjectOfType<InGameScreen>().spinControl;
 		spinSlider = spinControl.GetComponentInChildren<FOGCircularSlider>();
 		spinPivot = spinControl.GetComponentInChildren<FOGBallPivotController>();
@@ -53,21 +63,27 @@ public class CueController : MonoBehaviour {
 			if (pocket.isTrigger)
 				pockets.Add(pocket.transform.position);
 		}
-		table = new Bounds(pockets[0], Vector3.zero);
+		Vector3 min = pockets[0];
+		Vector3 max = pockets[0];
 		foreach (Vector3 pocket in pockets)
-			table.Encapsulate(pocket);
-		table.Expand(-6f * ballRadius);
+		{
+			min = Vector3.Min(min, pocket);
+			max = Vector3.Max(max, pocket);
+		}
+		table.SetMinMax(min + Vector3.one * 3f * ballRadius, max - Vector3.one * 3f * ballRadius);
 
 		Vector3 rack = Vector3.zero;
-		for (int i = 1; i < ballControllers.Length; i++)
-			rack += ballControllers[i].transform.position / (ballControllers.Length - 1);
+		foreach (BallController ball in ballControllers)
+			rack += ball.transform.position / ballControllers.Length;
 		Aim(rack - ballController.transform.position);
 	}
 
 	void Start() {
 		cueRest = FOGGame.me.RealCue.transform.localPosition;
-		if (isTutorial)
-			learnToPlay = FindObjectOfType<LearnToPlay>();
+		inGameScreen = FindObjectOfType<InGameScreen>();
+		learnToPlay = inGameScreen.TutorialModeOverlay.GetComponent<LearnToPlay>();
+		// The tutorial's steps follow the player once its first step shows.
+		tutorialStart = Time.time + LearnToPlay.WAIT;
 	}
 
 	void OnDestroy() {
@@ -99,11 +115,12 @@ public class CueController : MonoBehaviour {
 			if (isTutorial)
 			{
 				learnToPlay.Step5();
-				FindObjectOfType<InGameScreen>().OnPracticeFinished();
+				inGameScreen.OnPracticeFinished();
 			}
 		}
 		if (!allIsSleeping || (ServerController.serverController && !ServerController.serverController.isMyQueue))
 			return;
+		bool tutorial = isTutorial && Time.time >= tutorialStart;
 
 		Vector3 point = TablePoint(Input.mousePosition);
 		if (Input.GetMouseButtonDown(0))
@@ -117,7 +134,7 @@ public class CueController : MonoBehaviour {
 			else if (MultiplayerManager.instance.canRotateCue)
 			{
 				Aim(point - ballController.transform.position);
-				if (isTutorial && tutorialStep < 2)
+				if (tutorial && tutorialStep < 2)
 				{
 					tutorialStep = 2;
 					learnToPlay.Step2();
@@ -127,14 +144,14 @@ public class CueController : MonoBehaviour {
 		if (Input.GetMouseButtonUp(0))
 		{
 			movingBall = false;
-			if (isTutorial && tutorialStep == 2)
+			if (tutorial && tutorialStep == 2)
 			{
 				tutorialStep = 3;
 				learnToPlay.Step3();
 			}
 		}
 
-		if (cueForceisActive && isTutorial && tutorialStep == 3)
+		if (cueForceisActive && tutorial && tutorialStep == 3)
 		{
 			tutorialStep = 4;
 			learnToPlay.Step4();
@@ -152,9 +169,8 @@ public class CueController : MonoBehaviour {
 	void LateUpdate() {
 		Transform cueParent = FOGGame.me.CueParent;
 		cueParent.position = ballController.transform.position;
-		// The cue lies along its parent's x axis.
-		cueParent.rotation = Quaternion.Euler(0f, -Mathf.Atan2(aim.z, aim.x) * Mathf.Rad2Deg, 0f);
-		FOGGame.me.RealCue.transform.localPosition = cueRest - Vector3.right * cueDisplacement;
+		cueParent.rotation = Quaternion.LookRotation(aim);
+		FOGGame.me.RealCue.transform.localPosition = cueRest - Vector3.forward * cueDisplacement;
 	}
 
 	// Where the pointer meets the table's plane at the height of the cue ball.

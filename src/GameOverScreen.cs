@@ -277,7 +277,7 @@ public class GameOverScreen : MonoBehaviour {
             
             menuManager.SwitchToInGame();
             
-            WaitAndDisable();
+            StartCoroutine(WaitAndDisable());
             ServerController.serverController.StartGame();
 
             if(Timer)
