@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using GameStart;
 using UnityEngine;
@@ -6,26 +8,37 @@ using Xunit;
 /// <summary>Jobs 1 and 20 of shared/jobs.md, run through the start's scenes and commands.</summary>
 public class StartTests
 {
-	static void Start()
+	static string Start()
 	{
 		PlayerPrefs.DeleteAll();
 		Photon.RemotePlayer.Reset();
-		Commands.Boot();
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try
+		{
+			Commands.Boot();
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		return log.ToString();
 	}
 
 	[Fact]
 	public void StartUpReachesTheMainMenuWithQuickMatchAndPlayersOnline()
 	{
-		Start();
-		Assert.Contains("LoadingText: Loading...", Commands.Run("show"));
-		Commands.Run("wait 6");
+		string log = Start();
+		Assert.True(log.IndexOf("Starting Load...") < log.IndexOf("Level MainMenu was loaded"));
 		Assert.Equal(1, Application.loadedLevel);
-		string shown = Commands.Run("show");
+		string shown = Commands.Run("wait 6") + Commands.Run("show");
 		Assert.Contains("Quick Match: Quick Match", shown);
 		Assert.Matches("PlayersOnline: Players Online: [1-9]", shown);
+		Assert.Contains("Analytics event: Player / DailyBonus", shown);
 		AudioSource music = Global.myInstance.GetComponent<AudioSource>();
 		Assert.True(music.isPlaying && music.loop && music.clip == Global.myInstance.Menu);
-		Assert.NotNull(Analytics.gua);
+		Assert.Empty(Host.exceptions);
 	}
 
 	[Fact]
@@ -33,17 +46,17 @@ public class StartTests
 	{
 		Start();
 		Commands.Run("wait 6");
-		MainMenuInterfaceManager menu = Object.FindObjectOfType<MainMenuInterfaceManager>();
-		System.Func<AudioClip, int> playing = clip => menu.GetComponents<AudioSource>().Count(source => source.isPlaying && source.clip == clip);
-		menu.PlaySound(MainMenuInterfaceManager.SFX.Coins);
-		menu.PlaySound("Coins");
-		Assert.Equal(2, playing(menu.Coins));
-		// Quick Match starts the clock's loop; a second loop of it does not stack.
+		MainMenuInterfaceManager menu = UnityEngine.Object.FindObjectOfType<MainMenuInterfaceManager>();
+		Func<AudioClip, int> playing = clip => menu.GetComponents<AudioSource>().Count(source => source.isPlaying && source.clip == clip);
+		menu.PlaySound(MainMenuInterfaceManager.SFX.Chat);
+		menu.PlaySound("Chat");
+		Assert.Equal(2, playing(menu.Chat));
+		// Quick Match starts the clock's loop; looping it again does not stack.
 		Commands.Run("click Quick Match");
 		menu.PlayLoop(MainMenuInterfaceManager.SFX.Clock);
 		Assert.Equal(1, playing(menu.Clock));
 		Commands.Run("wait 3");
-		Assert.Equal(0, playing(menu.Coins));
+		Assert.Equal(0, playing(menu.Chat));
 		Assert.Equal(1, playing(menu.Clock));
 		menu.StopSound(MainMenuInterfaceManager.SFX.Clock);
 		Assert.Equal(0, playing(menu.Clock));
