@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using GameStart;
 using UnityEngine;
@@ -8,31 +7,21 @@ using Xunit;
 /// <summary>Jobs 1 and 20 of shared/jobs.md, run through the start's scenes and commands.</summary>
 public class StartTests
 {
-	static string Start()
+	static void Start()
 	{
 		PlayerPrefs.DeleteAll();
 		Photon.RemotePlayer.Reset();
-		TextWriter console = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try
-		{
-			Commands.Boot();
-		}
-		finally
-		{
-			Console.SetOut(console);
-		}
-		return log.ToString();
+		Commands.Boot();
 	}
 
 	[Fact]
 	public void StartUpReachesTheMainMenuWithQuickMatchAndPlayersOnline()
 	{
-		string log = Start();
-		Assert.True(log.IndexOf("Starting Load...") < log.IndexOf("Level MainMenu was loaded"));
+		Start();
+		Assert.Contains("LoadingText: Loading...", Commands.Run("show"));
+		Assert.Contains("LoadingText: Racking the balls...", Commands.Run("wait 1") + Commands.Run("show"));
+		string shown = Commands.Run("wait 5") + Commands.Run("show");
 		Assert.Equal(1, Application.loadedLevel);
-		string shown = Commands.Run("wait 6") + Commands.Run("show");
 		Assert.Contains("Quick Match: Quick Match", shown);
 		Assert.Matches("PlayersOnline: Players Online: [1-9]", shown);
 		Assert.Contains("Analytics event: Player / DailyBonus", shown);
