@@ -150,6 +150,7 @@ namespace GameStart
 			bar.transform.parent.gameObject.AddComponent<TopBar>().bar = Ui.Animation(bar, FOGAnimation.AnimationTransform.Translate, new Vector3(0, height / 2 + 50), new Vector3(0, height / 2 - 50), true);
 			Ui.Button("No Ads", bar.transform, "No Ads", delegate { FOGBiller.Buy(FOGBiller.NON_CONSUMABLE_NO_ADS); }, 440, 0, 200, 60)
 				.gameObject.AddComponent<HideOnPaid>().ads = true;
+			Ui.Button("Free Coins", bar.transform, "Free Coins", Global.ShowVideoAd, -440, 0, 200, 60);
 			return bar;
 		}
 
