@@ -140,10 +140,13 @@ public static class PhotonNetwork
 	}
 
 	// As in PUN: every active MonoBehaviour with a method of that name gets it, with the argument if it takes one.
+	// An object already being destroyed this frame is gone by the time a server's answer arrives.
 	internal static void Send(string callback, object argument = null)
 	{
 		foreach (MonoBehaviour behaviour in Object.FindObjectsOfType<MonoBehaviour>())
 		{
+			if (Engine.toDestroy.Exists(p => p.Key == behaviour.gameObject))
+				continue;
 			MethodInfo method = behaviour.GetType().GetMethod(callback, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 			if (method != null)
 				Invoke(behaviour, method, method.GetParameters().Length > 0 ? new object[] { argument } : null);
