@@ -41,11 +41,17 @@ public class FOGBiller : MonoBehaviour {
 		
 		Debug.Log("Unibilling");
 		
+		Unibiller.onBillerReady -= OnBillerReady;
 		Unibiller.onBillerReady += OnBillerReady;
+		Unibiller.onPurchaseCompleteEvent -= OnPurchaseComplete;
 		Unibiller.onPurchaseCompleteEvent += OnPurchaseComplete;
+		Unibiller.onPurchaseDeferred -= OnPurchaseDeferred;
 		Unibiller.onPurchaseDeferred += OnPurchaseDeferred;
+		Unibiller.onPurchaseFailed -= OnPurchaseFailed;
 		Unibiller.onPurchaseFailed += OnPurchaseFailed;
+		Unibiller.onPurchaseRefunded -= OnPurchaseRefunded;
 		Unibiller.onPurchaseRefunded += OnPurchaseRefunded;
+		Unibiller.onTransactionsRestored -= OnTransactionsRestored;
 		Unibiller.onTransactionsRestored += OnTransactionsRestored;
 
 		List<ProductDefinition> differentBills = new List<ProductDefinition>();
