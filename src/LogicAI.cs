@@ -9,6 +9,8 @@ public class LogicAI : MonoBehaviour {
 	public float thinkTime = 1.5f;
 	// Aiming error at skill 1, in degrees.
 	public float maxAimError = 6f;
+	// How far behind the ghost ball it places the cue ball, in ball radii.
+	public float placeDistance = 4f;
 
 	float turnStart = -1f;
 
@@ -27,14 +29,13 @@ public class LogicAI : MonoBehaviour {
 			return;
 		turnStart = -1f;
 
-		if (cue.ballInHand)
-			cue.PlaceCueBall(cue.ballController.initialPosition);
-
-		// The ghost-ball aim with the smallest cut.
+		// The ghost-ball aim with the smallest cut; with the ball in hand, a straight shot at the ball
+		// nearest a pocket.
 		int group = cue.gameManager.ShooterGroup();
 		Vector3 start = cue.ballController.transform.position;
-		Vector3 aim = cue.aim;
-		float best = -2f;
+		Vector3 ghost = start;
+		Vector3 line = Vector3.zero;
+		float best = float.MinValue;
 		foreach (BallController ball in cue.ballControllers)
 		{
 			if (ball.ballIsOut || !cue.gameManager.IsTarget(ball, group))
@@ -45,14 +46,18 @@ public class LogicAI : MonoBehaviour {
 				toPocket.y = 0f;
 				Vector3 toGhost = ball.transform.position - toPocket.normalized * 2f * cue.ballRadius - start;
 				toGhost.y = 0f;
-				float cut = Vector3.Dot(toGhost.normalized, toPocket.normalized);
-				if (cut > best)
+				float score = cue.ballInHand ? -toPocket.magnitude : Vector3.Dot(toGhost.normalized, toPocket.normalized);
+				if (score > best)
 				{
-					best = cut;
-					aim = toGhost;
+					best = score;
+					ghost = start + toGhost;
+					line = toPocket.normalized;
 				}
 			}
 		}
+		if (cue.ballInHand)
+			cue.PlaceCueBall(ghost - line * placeDistance * cue.ballRadius);
+		Vector3 aim = ghost - cue.ballController.transform.position;
 		aim = Quaternion.Euler(0f, Random.Range(-1f, 1f) * maxAimError / multiplayerManager.AISkill, 0f) * aim;
 		cue.Shot(aim, Random.Range(0.5f, 0.9f), Vector2.zero);
 	}
