@@ -94,9 +94,9 @@ namespace GameStart
 			fogTable.WebVersionSizeAndZ = new Vector2(0.8f, 3);
 			Host.MakePrefab(table);
 
-			// Its position becomes the offset under the cue's parent, whose x axis is the aim: behind
+			// Its position becomes the offset under the cue's parent, which looks along the aim: behind
 			// the ball, tip a little off it.
-			GameObject cue = Thing("CuePrefab", null, new Vector3(-0.73f - 2 * r, 0, 0), new Vector3(1.45f, 0.03f, 0.03f));
+			GameObject cue = Thing("CuePrefab", null, new Vector3(0, 0, -0.73f - 2 * r), new Vector3(0.03f, 0.03f, 1.45f));
 			cue.AddComponent<FOGCue>();
 			Host.MakePrefab(cue);
 
