@@ -93,7 +93,7 @@ namespace GameStart
 			Ui.Button("Back", game.AreYouSure, "Back", game.OnBackToGame, 0, -130);
 
 			game.PracticeFinishPopup = Ui.Node("PracticeFinished", t, 0, 0, 600, 400);
-			Ui.Label("PracticeFinishedText", game.PracticeFinishPopup.transform, "Table cleared!", 0, 120);
+			Ui.Label("PracticeFinishedText", game.PracticeFinishPopup.transform, "All done!", 0, 120);
 			Ui.Button("Resume", game.PracticeFinishPopup.transform, "Play again", game.OnPracticeResume, 0, 0);
 			Ui.Button("Leave", game.PracticeFinishPopup.transform, "Menu", game.OnExitToMainMenu, 0, -80);
 			return screen;
