@@ -97,8 +97,8 @@ public class MatchJobsTests
 		Assert.True(Server.isMyQueue && MultiplayerManager.instance.canControlCue);
 	}
 
-	[Fact]
-	public void OnlineOpponentStartsTheMatchAndItsChatAndShotsArrive()
+	// Bob joins the room, his stats arrive, the lobby starts the match and his side is ready.
+	static void StartOnlineMatch()
 	{
 		Start();
 		Commands.Run("click Quick Match");
@@ -119,6 +119,12 @@ public class MatchJobsTests
 		Commands.Run("wait 0.5");
 		Assert.True(Rules.playing && Server.isMyQueue);
 		Assert.Equal("Bob", Server.otherName);
+	}
+
+	[Fact]
+	public void OnlineOpponentStartsTheMatchAndItsChatAndShotsArrive()
+	{
+		StartOnlineMatch();
 
 		// A shot that hits no ball goes to Bob, who gets the ball in hand.
 		Shoot(Cue.ballController.transform.position + new Vector3(0, 0, 0.3f), 0.3f);
@@ -211,6 +217,41 @@ public class MatchJobsTests
 		Commands.Run("wait 0.1");
 		Commands.Run("lift");
 		Assert.True(Vector3.Distance(start + new Vector3(0.2f, 0, 0.1f), Cue.ballController.transform.position) < 0.01f);
+	}
+
+	[Fact]
+	public void TheOpponentLeavingWinsTheMatchAndGoesBackToTheMenu()
+	{
+		StartOnlineMatch();
+		Photon.RemotePlayer.Leave();
+		Assert.True(Rules.playerDisconnected && Server.isMyQueue);
+		WaitFor(() => Object.FindObjectOfType<GameOverScreen>() != null, 5);
+		Assert.Equal(1, PlayerStats.numberOfWins);
+		Assert.Contains("Opponent has left the room.", Commands.Run("show"));
+		Commands.Run("wait 6");
+		Assert.Contains("Quick Match", Commands.Run("show"));
+	}
+
+	[Fact]
+	public void TheFirstPotGivesTheGroupsAndOnlyOwnBallsKeepTheTurn()
+	{
+		StartComputerMatch();
+		// The computer pots a stripe first: the player gets the solids, the computer goes on.
+		Server.isMyQueue = false;
+		Rules.OnShot();
+		Cue.ballController.firstHit = Ball(10);
+		Out(10);
+		Rules.OnBallsStopped();
+		Assert.Equal(1, Rules.myGroup);
+		Assert.False(Server.isMyQueue);
+		// A stripe potted after a legal hit on a solid passes the player's turn, with no ball in hand.
+		Server.isMyQueue = true;
+		Rules.OnShot();
+		Cue.ballController.firstHit = Ball(1);
+		Out(9);
+		Rules.OnBallsStopped();
+		Assert.False(Server.isMyQueue);
+		Assert.False(Cue.ballInHand);
 	}
 
 	[Fact]
