@@ -57,7 +57,7 @@ public class CueController : MonoBehaviour {
 		spinPivot = spinControl.GetComponentInChildren<FOGBallPivotController>();
 		spinSlider.CircularSliderPress += OnSpin;
 
-		// The pockets are the triggers; the cue ball is placed inside them.
+		// The pockets are the triggers; a placed cue ball stays between them.
 		foreach (Collider pocket in GetComponentsInChildren<Collider>())
 		{
 			if (pocket.isTrigger)
@@ -87,8 +87,7 @@ public class CueController : MonoBehaviour {
 	}
 
 	void OnDestroy() {
-		if (spinSlider)
-			spinSlider.CircularSliderPress -= OnSpin;
+		spinSlider.CircularSliderPress -= OnSpin;
 	}
 
 	void OnSpin(FOGCircularSlider slider) {

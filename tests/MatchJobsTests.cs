@@ -153,9 +153,16 @@ public class MatchJobsTests
 		Assert.Equal(1, Rules.myGroup);
 		Assert.True(Server.isMyQueue);
 
-		// A soft touch on a solid pots nothing: the computer's turn.
+		// Spin set on the spin control goes into the shot; a soft touch on a solid pots nothing: the
+		// computer's turn.
+		Transform spin = GameObject.Find("Spin").transform;
+		Commands.Run("press Spin");
+		Commands.Run("drag Spin " + (spin.position.x + 30) + " " + spin.position.y);
+		Commands.Run("release Spin");
+		Assert.NotEqual(Vector3.zero, GameObject.Find("SpinPivot").transform.localPosition);
 		Vector3 cueBall = Cue.ballController.transform.position;
-		Shoot(Ball(1).transform.position, 0.2f);
+		Assert.Contains("spin (0.5", Shoot(Ball(1).transform.position, 0.2f));
+		Assert.Equal(Vector3.zero, GameObject.Find("SpinPivot").transform.localPosition);
 		Assert.NotEqual(cueBall, Cue.ballController.transform.position);
 		Assert.False(Server.isMyQueue);
 		Assert.False(MultiplayerManager.instance.canControlCue);
