@@ -20,6 +20,7 @@ public abstract class GameTest
 		Host.Reset();
 		PlayerPrefs.DeleteAll();
 		Photon.RemotePlayer.Reset();
+		GooglePlayGames.PlayGamesPlatform.TestSignOut();
 	}
 }
 
