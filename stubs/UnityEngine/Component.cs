@@ -15,7 +15,6 @@ namespace UnityEngine
 		public override string name { get { return go.name; } set { go.name = value; } }
 		internal virtual void OnAttach() { }
 
-		public bool CompareTag(string tag) { return go.tag == tag; }
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return go.GetComponent(type); }
 		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
@@ -23,7 +22,6 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>(bool includeInactive) { return go.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
 		public void SendMessage(string methodName) { go.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value, options); }
@@ -67,27 +65,9 @@ namespace UnityEngine
 		public void StopCoroutine(string methodName) { Coroutines.Stop(this, r => r.name == methodName); }
 		public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, r => r.root == routine); }
 		public void StopCoroutine(Coroutine routine) { Coroutines.Stop(this, r => routine != null && r == routine.routine); }
-		public void StopAllCoroutines() { Coroutines.Stop(this, r => r.name == null || !r.name.StartsWith("\u0001")); }
-
-		public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, -1); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Coroutines.Start(this, Invoker(methodName, time, repeatRate), "\u0001" + methodName); }
-		public void CancelInvoke() { Coroutines.Stop(this, r => r.name != null && r.name.StartsWith("\u0001")); }
-		public void CancelInvoke(string methodName) { Coroutines.Stop(this, r => r.name == "\u0001" + methodName); }
-		IEnumerator Invoker(string methodName, float time, float repeatRate)
-		{
-			yield return new WaitForSeconds(time);
-			while (true)
-			{
-				Engine.Call(this, methodName, null, false);
-				if (repeatRate < 0) yield break;
-				yield return new WaitForSeconds(repeatRate);
-			}
-		}
 	}
 
-	public enum Space { World, Self }
-
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Transform parentT;
 		internal readonly List<Transform> children = new List<Transform>();
@@ -96,14 +76,14 @@ namespace UnityEngine
 
 		internal Transform() { }
 
-		public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
+		internal virtual Vector3 LocalPos { get { return localPos; } set { localPos = value; } }
+		public Vector3 localPosition { get { return LocalPos; } set { LocalPos = value; } }
 		public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
 		public Vector3 localScale { get { return localScl; } set { localScl = value; } }
-		public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
 		public Vector3 position
 		{
-			get { return parentT == null ? localPos : parentT.TransformPoint(localPos); }
-			set { localPos = parentT == null ? value : parentT.InverseTransformPoint(value); }
+			get { return parentT == null ? LocalPos : parentT.TransformPoint(LocalPos); }
+			set { LocalPos = parentT == null ? value : parentT.InverseTransformPoint(value); }
 		}
 		public Quaternion rotation
 		{
@@ -112,51 +92,22 @@ namespace UnityEngine
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale { get { return parentT == null ? localScl : Vector3.Scale(parentT.lossyScale, localScl); } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
+		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
-			Vector3 q = localRot * Vector3.Scale(localScl, p) + localPos;
+			Vector3 q = localRot * Vector3.Scale(localScl, p) + LocalPos;
 			return parentT == null ? q : parentT.TransformPoint(q);
 		}
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
-			Vector3 q = Quaternion.Inverse(localRot) * ((parentT == null ? p : parentT.InverseTransformPoint(p)) - localPos);
+			Vector3 q = Quaternion.Inverse(localRot) * ((parentT == null ? p : parentT.InverseTransformPoint(p)) - LocalPos);
 			return new Vector3(Divide(q.x, localScl.x), Divide(q.y, localScl.y), Divide(q.z, localScl.z));
 		}
 		static float Divide(float a, float b) { return b == 0 ? 0 : a / b; }
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-
-		public void Translate(Vector3 translation, Space relativeTo = Space.Self) { position += relativeTo == Space.Self ? TransformDirection(translation) : translation; }
-		public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
-		{
-			Quaternion q = Quaternion.Euler(eulers);
-			if (relativeTo == Space.Self) localRot = localRot * q; else rotation = q * rotation;
-		}
-		public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
-		{
-			if (relativeTo == Space.Self) axis = TransformDirection(axis);
-			rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-		}
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
-		}
-		public void LookAt(Transform target) { LookAt(target.position); }
-		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
-		public void LookAt(Vector3 worldPosition, Vector3 worldUp) { if (worldPosition != position) rotation = Quaternion.LookRotation(worldPosition - position, worldUp); }
 
 		public Transform parent { get { return parentT; } set { SetParent(value); } }
-		public Transform root { get { return parentT == null ? this : parentT.root; } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
 		public void SetAsLastSibling() { if (parentT != null) { parentT.children.Remove(this); parentT.children.Add(this); } }
-		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
 		// Finds a child by name or by a path of names, inactive ones too.
 		public Transform Find(string name)
@@ -213,10 +164,13 @@ namespace UnityEngine
 			return new Vector2(r.x + r.width * a.x, r.y + r.height * a.y);
 		}
 
-		public Vector2 anchoredPosition
+		// As in Unity the anchored position is kept: the local position follows the parent's rect.
+		Vector2 anchored;
+		public Vector2 anchoredPosition { get { return anchored; } set { anchored = value; } }
+		internal override Vector3 LocalPos
 		{
-			get { return (Vector2)localPos - AnchorReference(); }
-			set { Vector2 a = AnchorReference(); localPos = new Vector3(a.x + value.x, a.y + value.y, localPos.z); }
+			get { Vector2 a = AnchorReference() + anchored; return new Vector3(a.x, a.y, localPos.z); }
+			set { localPos = value; anchored = (Vector2)value - AnchorReference(); }
 		}
 
 		public Rect rect
@@ -235,15 +189,6 @@ namespace UnityEngine
 			Vector2 s = sizeDelta;
 			s[i] = size - ParentSize()[i] * (anchorMax[i] - anchorMin[i]);
 			sizeDelta = s;
-		}
-
-		public void GetWorldCorners(Vector3[] fourCornersArray)
-		{
-			Rect r = rect;
-			fourCornersArray[0] = TransformPoint(new Vector3(r.xMin, r.yMin));
-			fourCornersArray[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
-			fourCornersArray[2] = TransformPoint(new Vector3(r.xMax, r.yMax));
-			fourCornersArray[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
 		}
 	}
 }
