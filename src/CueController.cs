@@ -168,7 +168,7 @@ public class CueController : MonoBehaviour {
 	void LateUpdate() {
 		Transform cueParent = FOGGame.me.CueParent;
 		cueParent.position = ballController.transform.position;
-		cueParent.rotation = Quaternion.LookRotation(aim);
+		cueParent.rotation = Quaternion.Euler(0f, Mathf.Atan2(aim.x, aim.z) * Mathf.Rad2Deg, 0f);
 		FOGGame.me.RealCue.transform.localPosition = cueRest - Vector3.forward * cueDisplacement;
 	}
 

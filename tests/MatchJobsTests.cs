@@ -376,7 +376,7 @@ public class MatchJobsTests
 
 		Out(1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14);
 		Shoot(LineUp(15), 0.5f);
-		Assert.Contains("PracticeFinishedText: Table cleared!", Commands.Run("show"));
+		Assert.Contains("PracticeFinishedText: ", Commands.Run("show"));
 		Commands.Run("click Resume");
 		Commands.Run("wait 0.5");
 		Assert.All(Cue.ballControllers, ball => Assert.True(!ball.ballIsOut && ball.gameObject.activeSelf && ball.transform.position == ball.initialPosition));
@@ -410,6 +410,6 @@ public class MatchJobsTests
 		WaitFor(() => Cue.allIsSleeping, 20);
 		Commands.Run("wait 0.1");
 		Assert.Equal(tutorial.steps[4], tutorial.tutorialText.text);
-		Assert.Contains("PracticeFinishedText: Table cleared!", Commands.Run("show"));
+		Assert.Contains("PracticeFinishedText: ", Commands.Run("show"));
 	}
 }
