@@ -57,7 +57,7 @@ public class CueController : MonoBehaviour {
 		spinPivot = spinControl.GetComponentInChildren<FOGBallPivotController>();
 		spinSlider.CircularSliderPress += OnSpin;
 
-		// The pockets are the triggers; the cue ball is placed inside them.
+		// The pockets are the triggers; a placed cue ball stays between them.
 		foreach (Collider pocket in GetComponentsInChildren<Collider>())
 		{
 			if (pocket.isTrigger)
@@ -87,8 +87,7 @@ public class CueController : MonoBehaviour {
 	}
 
 	void OnDestroy() {
-		if (spinSlider)
-			spinSlider.CircularSliderPress -= OnSpin;
+		spinSlider.CircularSliderPress -= OnSpin;
 	}
 
 	void OnSpin(FOGCircularSlider slider) {
@@ -169,7 +168,7 @@ public class CueController : MonoBehaviour {
 	void LateUpdate() {
 		Transform cueParent = FOGGame.me.CueParent;
 		cueParent.position = ballController.transform.position;
-		cueParent.rotation = Quaternion.LookRotation(aim);
+		cueParent.rotation = Quaternion.Euler(0f, Mathf.Atan2(aim.x, aim.z) * Mathf.Rad2Deg, 0f);
 		FOGGame.me.RealCue.transform.localPosition = cueRest - Vector3.forward * cueDisplacement;
 	}
 

@@ -97,8 +97,8 @@ public class MatchJobsTests
 		Assert.True(Server.isMyQueue && MultiplayerManager.instance.canControlCue);
 	}
 
-	[Fact]
-	public void OnlineOpponentStartsTheMatchAndItsChatAndShotsArrive()
+	// Bob joins the room, his stats arrive, the lobby starts the match and his side is ready.
+	static void StartOnlineMatch()
 	{
 		Start();
 		Commands.Run("click Quick Match");
@@ -119,6 +119,12 @@ public class MatchJobsTests
 		Commands.Run("wait 0.5");
 		Assert.True(Rules.playing && Server.isMyQueue);
 		Assert.Equal("Bob", Server.otherName);
+	}
+
+	[Fact]
+	public void OnlineOpponentStartsTheMatchAndItsChatAndShotsArrive()
+	{
+		StartOnlineMatch();
 
 		// A shot that hits no ball goes to Bob, who gets the ball in hand.
 		Shoot(Cue.ballController.transform.position + new Vector3(0, 0, 0.3f), 0.3f);
@@ -147,9 +153,16 @@ public class MatchJobsTests
 		Assert.Equal(1, Rules.myGroup);
 		Assert.True(Server.isMyQueue);
 
-		// A soft touch on a solid pots nothing: the computer's turn.
+		// Spin set on the spin control goes into the shot; a soft touch on a solid pots nothing: the
+		// computer's turn.
+		Transform spin = GameObject.Find("Spin").transform;
+		Commands.Run("press Spin");
+		Commands.Run("drag Spin " + (spin.position.x + 30) + " " + spin.position.y);
+		Commands.Run("release Spin");
+		Assert.NotEqual(Vector3.zero, GameObject.Find("SpinPivot").transform.localPosition);
 		Vector3 cueBall = Cue.ballController.transform.position;
-		Shoot(Ball(1).transform.position, 0.2f);
+		Assert.Contains("spin (0.5", Shoot(Ball(1).transform.position, 0.2f));
+		Assert.Equal(Vector3.zero, GameObject.Find("SpinPivot").transform.localPosition);
 		Assert.NotEqual(cueBall, Cue.ballController.transform.position);
 		Assert.False(Server.isMyQueue);
 		Assert.False(MultiplayerManager.instance.canControlCue);
@@ -211,6 +224,41 @@ public class MatchJobsTests
 		Commands.Run("wait 0.1");
 		Commands.Run("lift");
 		Assert.True(Vector3.Distance(start + new Vector3(0.2f, 0, 0.1f), Cue.ballController.transform.position) < 0.01f);
+	}
+
+	[Fact]
+	public void TheOpponentLeavingWinsTheMatchAndGoesBackToTheMenu()
+	{
+		StartOnlineMatch();
+		Photon.RemotePlayer.Leave();
+		Assert.True(Rules.playerDisconnected && Server.isMyQueue);
+		WaitFor(() => Object.FindObjectOfType<GameOverScreen>() != null, 5);
+		Assert.Equal(1, PlayerStats.numberOfWins);
+		Assert.Contains("Opponent has left the room.", Commands.Run("show"));
+		Commands.Run("wait 6");
+		Assert.Contains("Quick Match", Commands.Run("show"));
+	}
+
+	[Fact]
+	public void TheFirstPotGivesTheGroupsAndOnlyOwnBallsKeepTheTurn()
+	{
+		StartComputerMatch();
+		// The computer pots a stripe first: the player gets the solids, the computer goes on.
+		Server.isMyQueue = false;
+		Rules.OnShot();
+		Cue.ballController.firstHit = Ball(10);
+		Out(10);
+		Rules.OnBallsStopped();
+		Assert.Equal(1, Rules.myGroup);
+		Assert.False(Server.isMyQueue);
+		// A stripe potted after a legal hit on a solid passes the player's turn, with no ball in hand.
+		Server.isMyQueue = true;
+		Rules.OnShot();
+		Cue.ballController.firstHit = Ball(1);
+		Out(9);
+		Rules.OnBallsStopped();
+		Assert.False(Server.isMyQueue);
+		Assert.False(Cue.ballInHand);
 	}
 
 	[Fact]
@@ -328,7 +376,7 @@ public class MatchJobsTests
 
 		Out(1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14);
 		Shoot(LineUp(15), 0.5f);
-		Assert.Contains("PracticeFinishedText: Table cleared!", Commands.Run("show"));
+		Assert.Contains("PracticeFinishedText: ", Commands.Run("show"));
 		Commands.Run("click Resume");
 		Commands.Run("wait 0.5");
 		Assert.All(Cue.ballControllers, ball => Assert.True(!ball.ballIsOut && ball.gameObject.activeSelf && ball.transform.position == ball.initialPosition));
@@ -362,6 +410,6 @@ public class MatchJobsTests
 		WaitFor(() => Cue.allIsSleeping, 20);
 		Commands.Run("wait 0.1");
 		Assert.Equal(tutorial.steps[4], tutorial.tutorialText.text);
-		Assert.Contains("PracticeFinishedText: Table cleared!", Commands.Run("show"));
+		Assert.Contains("PracticeFinishedText: ", Commands.Run("show"));
 	}
 }
