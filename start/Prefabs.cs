@@ -117,7 +117,7 @@ namespace GameStart
 			for (int i = 0; i < 6; i++)
 			{
 				Vector3 position = new Vector3((i % 3 - 1) * halfLength, r, (i < 3 ? 1 : -1) * (halfWidth + (i % 3 == 1 ? PocketRadius / 2 : 0)));
-				SphereCollider pocket = Thing("Pocket " + (i + 1), t, position, Vector3.zero).AddComponent<SphereCollider>();
+				SphereCollider pocket = Thing("Pocket " + (i + 1), t, position, Vector3.zero, "Graund").AddComponent<SphereCollider>();
 				pocket.radius = PocketRadius;
 				pocket.isTrigger = true;
 			}
