@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>Jobs 8 to 14 of shared/jobs.md and the match's 8-ball rules, through the start's scenes.</summary>
-public class MatchJobsTests
+public class MatchJobsTests : GameTest
 {
 	static CueController Cue { get { return InGameScreen.cueController; } }
 	static ServerController Server { get { return ServerController.serverController; } }
@@ -12,8 +12,6 @@ public class MatchJobsTests
 
 	static void Start()
 	{
-		PlayerPrefs.DeleteAll();
-		Photon.RemotePlayer.Reset();
 		Commands.Boot();
 		Random.InitState(5);
 		Commands.Run("wait 6");

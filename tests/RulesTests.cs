@@ -5,25 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Each test starts from an empty world, a new player and no remote player.
-public abstract class GameTest
-{
-	protected static readonly string prefsFile = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests-prefs");
-
-	static GameTest()
-	{
-		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", prefsFile);
-	}
-
-	protected GameTest()
-	{
-		Host.Reset();
-		PlayerPrefs.DeleteAll();
-		Photon.RemotePlayer.Reset();
-		GooglePlayGames.PlayGamesPlatform.TestSignOut();
-	}
-}
-
 public class RulesTests : GameTest
 {
 	[Theory]

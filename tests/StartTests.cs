@@ -5,12 +5,10 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>Jobs 1 and 20 of shared/jobs.md, run through the start's scenes and commands.</summary>
-public class StartTests
+public class StartTests : GameTest
 {
 	static void Start()
 	{
-		PlayerPrefs.DeleteAll();
-		Photon.RemotePlayer.Reset();
 		Commands.Boot();
 	}
 
