@@ -36,6 +36,9 @@ public class DailyBonus : MonoBehaviour {
 		wheel.localRotation = Quaternion.Euler(0f, 0f, 360f * prize / prizes.Length);
 
 		PlayerStats.coins += prizes[prize];
+		// A room joined meanwhile holds a copy of the coins, which the entrance fee writes back.
+		if (ServerController.serverController)
+			ServerController.serverController.coins = PlayerStats.coins;
 		PlayerPrefs.Save();
 		amount.text = "+" + prizes[prize];
 		menu.PlaySound(MainMenuInterfaceManager.SFX.Coins);

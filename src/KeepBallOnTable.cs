@@ -38,8 +38,8 @@ public class KeepBallOnTable : MonoBehaviour {
 				// are not checked this frame.
 				if (!ServerController.serverController)
 					return;
-				// Only the player whose turn it is loses the turn and gives ball in hand.
-				if (ServerController.serverController.isMyQueue)
+				// Only the side whose turn it is reports it: the player's, or this one for the computer's shot.
+				if (ServerController.serverController.isMyQueue || MultiplayerManager.instance.playWithAI)
 				{
 					InGameScreen.cueController.gameManager.needToChangeQueue = true;
 					InGameScreen.cueController.gameManager.needToForceChangeQueue = true;

@@ -30,6 +30,9 @@ public class ServerController : MonoBehaviour {
 	}
 
 	public void StartGame() {
+		// The game over screen asks every frame until it closes.
+		if (MultiplayerManager.instance.inGame)
+			return;
 		myLevel = PlayerStats.level;
 		MultiplayerManager.instance.Game();
 

@@ -178,10 +178,6 @@ namespace GameStart
 			root.AddComponent<KeepBallOnTable>().TableBoundsMesh = bed;
 
 			CueController cueController = root.AddComponent<CueController>();
-			cueController.ballController = ballControllers[0];
-			cueController.ballControllers = ballControllers;
-			cueController.ballRadius = r;
-			cueController.currentCamera = camera2D;
 			cueController.collisionSphere = collisionSphere;
 			cueController.cueMaxDisplacement = 0.3f;
 			return Host.MakePrefab(root);

@@ -83,6 +83,7 @@ public class MatchJobsTests : GameTest
 	{
 		Start();
 		int coins = PlayerStats.coins;
+		DailyBonus bonus = Object.FindObjectOfType<DailyBonus>();
 		Commands.Run("click Quick Match");
 		NewLobby lobby = Object.FindObjectOfType<NewLobby>();
 		Assert.True(PhotonNetwork.inRoom && MultiplayerManager.instance.roomOwner);
@@ -90,7 +91,8 @@ public class MatchJobsTests : GameTest
 		Assert.True(MultiplayerManager.instance.playWithAI);
 		Assert.Contains(Server.otherName, BannedWords.PoolNames);
 		Assert.True(lobby.stepToggles.All(toggle => toggle.isOn));
-		Assert.Equal(coins - MultiplayerManager.instance.defeatPrize / 2, PlayerStats.coins);
+		// The daily bonus, paid while in the lobby, is kept.
+		Assert.Equal(coins + int.Parse(bonus.amount.text) - MultiplayerManager.instance.defeatPrize / 2, PlayerStats.coins);
 		Assert.DoesNotContain("WaitingForGame", Commands.Run("show"));
 		Assert.True(Server.isMyQueue && MultiplayerManager.instance.canControlCue);
 	}
@@ -202,6 +204,13 @@ public class MatchJobsTests : GameTest
 		Assert.False(Server.isMyQueue);
 		Assert.True(Cue.ballInHand);
 		Assert.Contains("PopupText: Alice caused a ball to fly off the table", Commands.Run("show"));
+
+		// The computer's shot is played on this side, so its ball off the table is a foul too.
+		WaitFor(() => !Cue.allIsSleeping, 10);
+		Ball(15).transform.position = new Vector3(0, 0.03f, 3);
+		WaitFor(() => Cue.allIsSleeping && Server.isMyQueue, 20);
+		Assert.True(Cue.ballInHand);
+		Assert.Equal("caused a ball to fly off the table", Rules.gameInfoErrorText);
 	}
 
 	[Fact]

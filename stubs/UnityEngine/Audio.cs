@@ -21,7 +21,6 @@ namespace UnityEngine
 
 		public AudioClip clip { get; set; }
 		public bool playOnAwake { get; set; } = true;
-		public float volume { get; set; } = 1;
 		public bool loop
 		{
 			get { return looping; }

@@ -110,39 +110,6 @@ namespace UnityEngine
 			set { this = Euler(value); }
 		}
 
-		public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
-		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
-		{
-			Vector3 f = forward.normalized;
-			if (f == Vector3.zero) return identity;
-			Vector3 r = Vector3.Cross(upwards, f).normalized;
-			if (r == Vector3.zero) r = Vector3.Cross(Math.Abs(f.y) < 0.9f ? Vector3.up : Vector3.right, f).normalized;
-			Vector3 u = Vector3.Cross(f, r);
-			float trace = r.x + u.y + f.z;
-			Quaternion q;
-			if (trace > 0)
-			{
-				float s = (float)Math.Sqrt(trace + 1) * 2;
-				q = new Quaternion((u.z - f.y) / s, (f.x - r.z) / s, (r.y - u.x) / s, 0.25f * s);
-			}
-			else if (r.x > u.y && r.x > f.z)
-			{
-				float s = (float)Math.Sqrt(1 + r.x - u.y - f.z) * 2;
-				q = new Quaternion(0.25f * s, (u.x + r.y) / s, (f.x + r.z) / s, (u.z - f.y) / s);
-			}
-			else if (u.y > f.z)
-			{
-				float s = (float)Math.Sqrt(1 + u.y - r.x - f.z) * 2;
-				q = new Quaternion((u.x + r.y) / s, 0.25f * s, (f.y + u.z) / s, (f.x - r.z) / s);
-			}
-			else
-			{
-				float s = (float)Math.Sqrt(1 + f.z - r.x - u.y) * 2;
-				q = new Quaternion((f.x + r.z) / s, (f.y + u.z) / s, 0.25f * s, (r.y - u.x) / s);
-			}
-			return Normalize(q);
-		}
-
 		public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
 		public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
 		public static Quaternion Normalize(Quaternion q)
@@ -234,8 +201,6 @@ namespace UnityEngine
 		public Vector3 max { get { return center + extents; } set { SetMinMax(min, value); } }
 		public void SetMinMax(Vector3 min, Vector3 max) { extents = (max - min) * 0.5f; center = min + extents; }
 		public bool Contains(Vector3 p) { Vector3 a = min, b = max; return p.x >= a.x && p.x <= b.x && p.y >= a.y && p.y <= b.y && p.z >= a.z && p.z <= b.z; }
-		public void Encapsulate(Vector3 point) { SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point)); }
-		public void Expand(float amount) { extents += Vector3.one * (amount * 0.5f); }
 	}
 
 	public static class Mathf

@@ -49,21 +49,12 @@ namespace UnityEngine
 		Mouse0 = 323, Mouse1, Mouse2
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
-	public struct Touch
-	{
-		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public TouchPhase phase { get; set; }
-	}
-
 	// Keys and the pointer as the host sets them; each simulated change shows on the next frame.
 	public static class Input
 	{
 		static HashSet<KeyCode> pendingKeys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>();
 		static readonly Queue<KeyValuePair<Vector3, bool>> pointer = new Queue<KeyValuePair<Vector3, bool>>();
-		static Vector3 position, lastPosition;
+		static Vector3 position;
 		static bool down, wasDown;
 
 		public static Vector3 mousePosition { get { return position; } }
@@ -71,17 +62,6 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button) { return button == 0 && down && !wasDown; }
 		public static bool GetMouseButton(int button) { return button == 0 && down; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && !down && wasDown; }
-		public static int touchCount { get { return down || wasDown ? 1 : 0; } }
-		public static Touch GetTouch(int index)
-		{
-			if (index >= touchCount) throw new ArgumentException("Index out of bounds.");
-			return new Touch
-			{
-				position = position,
-				deltaPosition = position - lastPosition,
-				phase = !wasDown ? TouchPhase.Began : !down ? TouchPhase.Ended : position != lastPosition ? TouchPhase.Moved : TouchPhase.Stationary
-			};
-		}
 
 		public static void SimulateKeyDown(KeyCode key) { pendingKeys.Add(key); }
 		public static void SimulatePointer(Vector3 screenPos, bool down) { pointer.Enqueue(new KeyValuePair<Vector3, bool>(screenPos, down)); }
@@ -91,7 +71,6 @@ namespace UnityEngine
 			keysDown = pendingKeys;
 			pendingKeys = new HashSet<KeyCode>();
 			wasDown = down;
-			lastPosition = position;
 			if (pointer.Count > 0)
 			{
 				KeyValuePair<Vector3, bool> p = pointer.Dequeue();
@@ -105,7 +84,7 @@ namespace UnityEngine
 			pendingKeys.Clear();
 			keysDown.Clear();
 			pointer.Clear();
-			position = lastPosition = Vector3.zero;
+			position = Vector3.zero;
 			down = wasDown = false;
 		}
 	}
@@ -221,10 +200,8 @@ namespace UnityEngine
 		static T Get<T>(string key, T defaultValue) { return Values.TryGetValue(key, out object v) && v is T t ? t : defaultValue; }
 
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value); }
 		public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
-		public static float GetFloat(string key, float defaultValue = 0) { return Get(key, defaultValue); }
 		public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 		public static void DeleteAll() { Values.Clear(); Save(); }
