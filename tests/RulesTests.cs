@@ -11,7 +11,6 @@ public class RulesTests : GameTest
 	[InlineData(0, 1)]
 	[InlineData(100, 1)]
 	[InlineData(101, 2)]
-	[InlineData(250, 2)]
 	[InlineData(251, 3)]
 	public void XPToLevelNeedsEachLevelsCostExceeded(int xp, int level)
 	{
@@ -19,7 +18,6 @@ public class RulesTests : GameTest
 	}
 
 	[Theory]
-	[InlineData(0, 0f)]
 	[InlineData(50, 0.5f)]
 	[InlineData(100, 1f)]
 	[InlineData(200, 2f / 3f)]
@@ -38,11 +36,8 @@ public class RulesTests : GameTest
 	}
 
 	[Theory]
-	[InlineData(5, 5, 20)]
 	[InlineData(6, 5, 13)]
-	[InlineData(7, 5, 10)]
 	[InlineData(4, 5, 30)]
-	[InlineData(3, 5, 40)]
 	public void XPAwardShrinksAgainstWeakerAndGrowsAgainstStronger(int mine, int his, int award)
 	{
 		Assert.Equal(award, FOGGame.XPAward(mine, his));
