@@ -5,7 +5,7 @@ using UnityEngine;
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
 // Each test starts from an empty world, a new player and no remote player.
-public abstract class GameTest
+public abstract class GameTest : IDisposable
 {
 	protected static readonly string prefsFile = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests-prefs");
 
@@ -20,5 +20,11 @@ public abstract class GameTest
 		PlayerPrefs.DeleteAll();
 		Photon.RemotePlayer.Reset();
 		GooglePlayGames.PlayGamesPlatform.TestSignOut();
+	}
+
+	// No job may throw on the way.
+	public void Dispose()
+	{
+		Xunit.Assert.Empty(Host.exceptions);
 	}
 }

@@ -25,7 +25,6 @@ public class StartTests : GameTest
 		Assert.Contains("Analytics event: Player / DailyBonus", shown);
 		AudioSource music = Global.myInstance.GetComponent<AudioSource>();
 		Assert.True(music.isPlaying && music.loop && music.clip == Global.myInstance.Menu);
-		Assert.Empty(Host.exceptions);
 	}
 
 	[Fact]
