@@ -20,10 +20,6 @@ namespace GameStart
 		public static void Boot()
 		{
 			Host.Reset();
-			// Statics start fresh in a new process.
-			LoadingScreen.flag = false;
-			MainMenuInterfaceManager.firstRun = true;
-			ChooseYourAvatar.AVATAR = null;
 			Scenes.Register();
 			Screen.SetResolution(1280, 720, true);
 			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
@@ -83,7 +79,7 @@ namespace GameStart
 				break;
 			case "touch":
 			case "move":
-				pointer = Position(words).Value;
+				pointer = Position(words);
 				Input.SimulatePointer(pointer, true);
 				break;
 			case "lift":
@@ -106,7 +102,7 @@ namespace GameStart
 			return float.Parse(word, CultureInfo.InvariantCulture);
 		}
 
-		static Vector3? Position(string[] words)
+		static Vector3 Position(string[] words)
 		{
 			return new Vector3(Number(words[words.Length - 2]), Number(words[words.Length - 1]), 0);
 		}
@@ -129,12 +125,12 @@ namespace GameStart
 			return found;
 		}
 
-		/// <summary>A tap: the topmost button of that name that takes it (a covering one first).</summary>
+		/// <summary>A tap on the topmost button of that name (a covering one takes it).</summary>
 		static void Click(string name)
 		{
 			Selectable target = null;
 			foreach (Selectable candidate in Object.FindObjectsOfType<Selectable>())
-				if (candidate.name == name && candidate.enabled && (candidate is Button || candidate is Toggle) && (!target || !target.interactable))
+				if (candidate.name == name && candidate.enabled && (candidate is Button || candidate is Toggle))
 					target = candidate;
 			if (!target)
 				throw new ArgumentException("No active Button or Toggle named " + name);
@@ -189,8 +185,6 @@ namespace GameStart
 			foreach (Text text in Object.FindObjectsOfType<Text>())
 				if (text.enabled && !string.IsNullOrEmpty(text.text) && Visible(text.transform))
 					Console.WriteLine(text.name + ": " + text.text.Replace("\n", " / "));
-			foreach (InputField field in Object.FindObjectsOfType<InputField>())
-				Console.WriteLine(field.name + ": [" + field.text + "]");
 		}
 
 		/// <summary>Writes to the console and keeps a copy.</summary>

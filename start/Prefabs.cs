@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace GameStart
 {
@@ -29,8 +30,7 @@ namespace GameStart
 			Game = BuildGame();
 			Dot = Host.MakePrefab(Ui.Picture("Dot", null, 0, 0, 20, 20).gameObject);
 			Message = Ui.Button("Message", null, string.Empty, null, 0, 0, 200, 50).gameObject;
-			Message.AddComponent<MessageButton>();
-			Message.AddComponent<MessageButtonListener>();
+			Message.GetComponent<Button>().onClick.AddListener(Message.AddComponent<MessageButton>().OnClick);
 			Host.MakePrefab(Message);
 		}
 

@@ -106,18 +106,4 @@ namespace GameStart
 			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
 		}
 	}
-
-	/// <summary>
-	/// A listener saved with a prefab: each clone wires its own button to its own MessageButton when
-	/// it wakes (a listener added to the prefab itself would call the prefab's).
-	/// </summary>
-	public class MessageButtonListener : MonoBehaviour
-	{
-		void Awake()
-		{
-			Button button = GetComponent<Button>();
-			button.onClick = new Button.ButtonClickedEvent();
-			button.onClick.AddListener(GetComponent<MessageButton>().OnClick);
-		}
-	}
 }

@@ -17,9 +17,18 @@ public abstract class GameTest : IDisposable
 	protected GameTest()
 	{
 		Host.Reset();
+		NewProcess();
 		PlayerPrefs.DeleteAll();
 		Photon.RemotePlayer.Reset();
 		GooglePlayGames.PlayGamesPlatform.TestSignOut();
+	}
+
+	// The game's statics start fresh, as in a new process.
+	protected static void NewProcess()
+	{
+		LoadingScreen.flag = false;
+		MainMenuInterfaceManager.firstRun = true;
+		ChooseYourAvatar.AVATAR = null;
 	}
 
 	// No job may throw on the way.

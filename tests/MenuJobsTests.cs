@@ -15,6 +15,7 @@ public class MenuJobsTests : GameTest
 	/// <summary>A new process: loading, the menu, and the logo played out.</summary>
 	static string Boot()
 	{
+		NewProcess();
 		Commands.Boot();
 		return Commands.Run("wait 8");
 	}

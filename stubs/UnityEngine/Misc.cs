@@ -176,16 +176,11 @@ namespace UnityEngine
 				if (values != null && loadedFrom == path) return values;
 				values = new Dictionary<string, object>();
 				loadedFrom = path;
-				if (File.Exists(path))
+				if (File.Exists(path) && new FileInfo(path).Length > 0)
 					foreach (KeyValuePair<string, JsonElement> p in JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(path)))
 					{
 						string v = p.Value[1].GetString();
-						switch (p.Value[0].GetString())
-						{
-							case "i": values[p.Key] = int.Parse(v); break;
-							case "f": values[p.Key] = float.Parse(v, System.Globalization.CultureInfo.InvariantCulture); break;
-							default: values[p.Key] = v; break;
-						}
+						values[p.Key] = p.Value[0].GetString() == "i" ? int.Parse(v) : (object)v;
 					}
 				return values;
 			}
@@ -210,7 +205,7 @@ namespace UnityEngine
 		{
 			Dictionary<string, string[]> file = new Dictionary<string, string[]>();
 			foreach (KeyValuePair<string, object> p in Values)
-				file[p.Key] = new[] { p.Value is int ? "i" : p.Value is float ? "f" : "s", Convert.ToString(p.Value, System.Globalization.CultureInfo.InvariantCulture) };
+				file[p.Key] = new[] { p.Value is int ? "i" : "s", Convert.ToString(p.Value, System.Globalization.CultureInfo.InvariantCulture) };
 			File.WriteAllText(FilePath, JsonSerializer.Serialize(file));
 		}
 	}
