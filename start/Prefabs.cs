@@ -41,15 +41,10 @@ namespace GameStart
 			go.transform.localPosition = position;
 			if (layer != null)
 				go.layer = LayerMask.NameToLayer(layer);
+			// The engine stand-in centres a renderer's bounds on its transform with this size.
 			if (size != Vector3.zero)
-				Size(go.AddComponent<MeshRenderer>(), size);
+				go.AddComponent<MeshRenderer>().size = size;
 			return go;
-		}
-
-		/// <summary>The engine stand-in centres a renderer's bounds on its transform with this size.</summary>
-		static void Size(Renderer renderer, Vector3 size)
-		{
-			renderer.size = size;
 		}
 
 		static GameObject BuildGame()
@@ -106,12 +101,11 @@ namespace GameStart
 
 			Transform balls = Thing("Balls", t, Vector3.zero, Vector3.zero).transform;
 			Vector3 headSpot = new Vector3(-halfLength / 2, r, 0);
-			BallController[] ballControllers = new BallController[16];
-			ballControllers[0] = Ball(0, balls, headSpot);
+			Ball(0, balls, headSpot);
 			float d = 2 * r * 1.02f;
 			for (int row = 0, k = 0; row < 5; row++)
 				for (int j = 0; j <= row; j++, k++)
-					ballControllers[rack[k]] = Ball(rack[k], balls, new Vector3(halfLength / 2 + row * d * 0.866f, r, (j - row / 2f) * d));
+					Ball(rack[k], balls, new Vector3(halfLength / 2 + row * d * 0.866f, r, (j - row / 2f) * d));
 
 			// Corner pockets sit on the corners, the middle ones on the long cushions' centres.
 			for (int i = 0; i < 6; i++)
@@ -183,7 +177,7 @@ namespace GameStart
 			return Host.MakePrefab(root);
 		}
 
-		static BallController Ball(int id, Transform parent, Vector3 position)
+		static void Ball(int id, Transform parent, Vector3 position)
 		{
 			GameObject go = Thing("Ball " + id, parent, position, Vector3.one * 2 * BallRadius, id == 0 ? "MainBall" : "Ball");
 			go.AddComponent<SphereCollider>().radius = BallRadius;
@@ -192,9 +186,7 @@ namespace GameStart
 			body.drag = 0.6f;
 			body.angularDrag = 0.6f;
 			body.useGravity = false;
-			BallController ball = go.AddComponent<BallController>();
-			ball.id = id;
-			return ball;
+			go.AddComponent<BallController>().id = id;
 		}
 	}
 }
