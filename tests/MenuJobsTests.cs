@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using GameStart;
 using GooglePlayGames;
 using GooglePlayGames.BasicApi.SavedGame;
@@ -291,8 +290,7 @@ public class MenuJobsTests : GameTest
 	public void NotificationShowsAsAPopupWithItsSound()
 	{
 		Boot();
-		// The push stand-in delivers nothing; this is the handler Global gave it.
-		typeof(Global).GetMethod("HandleNotification", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { "Your table is ready", null, true });
+		OneSignal.TestDeliver("Your table is ready", null, true);
 		Assert.Contains("PopupText: Your table is ready", Show());
 		FOGPopup popup = Object.FindObjectOfType<FOGPopup>();
 		Assert.True(popup.audio.isPlaying);

@@ -1,4 +1,4 @@
-// Stands in for the OneSignal push SDK: no notification is ever delivered.
+// Stands in for the OneSignal push SDK: it keeps the game's handler and delivers nothing by itself; only a test's own call delivers a notification.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -6,9 +6,18 @@ public static class OneSignal
 {
 	public delegate void NotificationReceived(string message, Dictionary<string, object> additionalData, bool isActive);
 
+	static NotificationReceived handler;
+
 	public static void Init(string appId, string googleProjectNumber, NotificationReceived notificationDelegate)
 	{
+		handler = notificationDelegate;
 		Debug.Log("OneSignal: app " + appId + " registered");
+	}
+
+	// A test's own call: a notification arrives through the handler the game registered.
+	public static void TestDeliver(string message, Dictionary<string, object> additionalData, bool isActive)
+	{
+		handler?.Invoke(message, additionalData, isActive);
 	}
 
 	public static void SendTag(string key, string value)
