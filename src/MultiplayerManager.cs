@@ -298,7 +298,9 @@ public class MultiplayerManager : MonoBehaviour {
 	}
 	
 	public void JoinRandomRoom() {
-		if (!playWithAI && useNetwork && Application.internetReachability != NetworkReachability.NotReachable)
+		// Offline, PUN's offline mode makes a local room for the match against the computer.
+		PhotonNetwork.offlineMode = !useNetwork || Application.internetReachability == NetworkReachability.NotReachable;
+		if (!playWithAI)
 		{
 			PhotonNetwork.JoinRandomRoom();
 		}
@@ -762,6 +764,8 @@ public class MultiplayerManager : MonoBehaviour {
 		Debug.Log("Level " + Application.loadedLevelName + " was loaded. My state is " + PhotonNetwork.connectionStateDetailed);
 		if (Application.loadedLevel == MAIN_MENU) {
 			ResetAll();
+			// The menu starts with no room: an offline match's local room is left with offline mode.
+			PhotonNetwork.offlineMode = false;
 			if (useNetwork && Application.internetReachability != NetworkReachability.NotReachable) {
 				PhotonNetwork.Disconnect();
 				StartCoroutine("Connect");

@@ -86,6 +86,9 @@ public class MatchJobsTests : GameTest
 		DailyBonus bonus = Object.FindObjectOfType<DailyBonus>();
 		Commands.Run("click Quick Match");
 		NewLobby lobby = Object.FindObjectOfType<NewLobby>();
+		// The server answers a short time later: no random room, then the room made.
+		Assert.False(PhotonNetwork.inRoom);
+		Commands.Run("wait 0.3");
 		Assert.True(PhotonNetwork.inRoom && MultiplayerManager.instance.roomOwner);
 		WaitFor(() => Rules && Rules.playing);
 		Assert.True(MultiplayerManager.instance.playWithAI);
@@ -95,6 +98,41 @@ public class MatchJobsTests : GameTest
 		Assert.Equal(coins + int.Parse(bonus.amount.text) - MultiplayerManager.instance.defeatPrize / 2, PlayerStats.coins);
 		Assert.DoesNotContain("WaitingForGame", Commands.Run("show"));
 		Assert.True(Server.isMyQueue && MultiplayerManager.instance.canControlCue);
+	}
+
+	[Fact]
+	public void OfflineQuickMatchIsPlayedInALocalRoom()
+	{
+		Commands.Boot();
+		Application.internetReachability = NetworkReachability.NotReachable;
+		Commands.Run("wait 6");
+		Commands.Run("click Quick Match");
+		WaitFor(() => Rules && Rules.playing);
+		Assert.True(PhotonNetwork.offlineMode && MultiplayerManager.instance.playWithAI && Server.isMyQueue);
+		Shoot(Cue.ballController.transform.position + new Vector3(0, 0, -0.3f), 0.3f);
+		Assert.Equal("hit no ball", Rules.gameInfoErrorText);
+		Assert.False(Server.isMyQueue);
+		// Back in the menu, the next offline match gets a local room of its own: the player breaks.
+		Commands.Run("click Menu");
+		Commands.Run("wait 1");
+		Commands.Run("click Exit");
+		Commands.Run("wait 3");
+		Commands.Run("click Quick Match");
+		WaitFor(() => Rules && Rules.playing);
+		Assert.True(Server.isMyQueue);
+	}
+
+	[Fact]
+	public void NewOpponentChargesTheFeeToo()
+	{
+		StartComputerMatch();
+		int coins = PlayerStats.coins;
+		Commands.Run("click Menu");
+		Commands.Run("wait 1");
+		Commands.Run("click Exit To Lobby");
+		Commands.Run("wait 3");
+		WaitFor(() => Rules && Rules.playing);
+		Assert.Equal(coins - MultiplayerManager.instance.defeatPrize / 2, PlayerStats.coins);
 	}
 
 	// Bob joins the room, his stats arrive, the lobby starts the match and his side is ready.
