@@ -166,7 +166,8 @@ public class FOGGameManager : MonoBehaviour {
 	}
 
 	void OnPhotonPlayerDisconnected(PhotonPlayer otherPlayer) {
-		if (!playing)
+		// A leave before play counts as one during play; after game over the result stands.
+		if (FindObjectOfType<InGameScreen>().mode == InGameScreen.InGameMenuMode.GameOver)
 			return;
 		playerDisconnected = true;
 		GameOver(true);

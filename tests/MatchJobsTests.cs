@@ -98,7 +98,7 @@ public class MatchJobsTests : GameTest
 	}
 
 	// Bob joins the room, his stats arrive, the lobby starts the match and his side is ready.
-	static void StartOnlineMatch()
+	static void StartOnlineMatch(bool bobReady = true)
 	{
 		Start();
 		Commands.Run("click Quick Match");
@@ -113,6 +113,8 @@ public class MatchJobsTests : GameTest
 		Assert.NotNull(MultiplayerManager.instance.opponentAvatar);
 		WaitFor(() => Rules != null, 10);
 		Assert.False(Rules.playing);
+		if (!bobReady)
+			return;
 		ExitGames.Client.Photon.Hashtable ready = new ExitGames.Client.Photon.Hashtable();
 		ready[FOGGame.PROPERTIES_PLAYER2_READY] = true;
 		PhotonNetwork.room.SetCustomProperties(ready);
@@ -244,6 +246,16 @@ public class MatchJobsTests : GameTest
 		Assert.Contains("Opponent has left the room.", Commands.Run("show"));
 		Commands.Run("wait 6");
 		Assert.Contains("Quick Match", Commands.Run("show"));
+	}
+
+	[Fact]
+	public void TheOpponentLeavingBeforePlayStartsWinsTheMatch()
+	{
+		StartOnlineMatch(false);
+		Assert.Contains("WaitingForGame", Commands.Run("show"));
+		Photon.RemotePlayer.Leave();
+		WaitFor(() => Object.FindObjectOfType<GameOverScreen>() != null, 5);
+		Assert.Equal(1, PlayerStats.numberOfWins);
 	}
 
 	[Fact]
