@@ -267,7 +267,9 @@ public class GameOverScreen : MonoBehaviour {
         {
             // Who starts alternates each round. An odd round gives the first shot to red and an
             // even round gives it to blue.
-            ServerController.serverController._isMyQueue = (multiplayerManager.round % 2u == 0) ? !multiplayerManager.isRed : multiplayerManager.isRed;
+            // Set only before the game starts, so a turn passed while this screen hides holds.
+            if (!multiplayerManager.inGame)
+                ServerController.serverController._isMyQueue = (multiplayerManager.round % 2u == 0) ? !multiplayerManager.isRed : multiplayerManager.isRed;
 
             if (menuManager.menuMode == MenuMode.GameOverMenu)
             {

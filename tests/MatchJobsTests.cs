@@ -338,6 +338,22 @@ public class MatchJobsTests : GameTest
 	}
 
 	[Fact]
+	public void ATurnPassedAsTheRematchStartsHolds()
+	{
+		StartComputerMatch();
+		Shoot(LineUp(8), 0.5f);
+		WaitFor(() => Object.FindObjectOfType<GameOverScreen>() != null, 5);
+		// As in round three the player breaks; his foul at once passes the turn.
+		MultiplayerManager.instance.round++;
+		Commands.Run("click Play Again");
+		WaitFor(() => Rules && Rules.playing, 1);
+		Shoot(Cue.ballController.transform.position + new Vector3(0, 0, -0.3f), 0.05f);
+		Assert.NotNull(Object.FindObjectOfType<GameOverScreen>());
+		Assert.False(Server.isMyQueue);
+		WaitFor(() => !Cue.allIsSleeping, 5);
+	}
+
+	[Fact]
 	public void InGameMenuSwitchesTheCameraPausesAndExitCountsALoss()
 	{
 		StartComputerMatch();
