@@ -202,9 +202,17 @@ public class CueController : MonoBehaviour {
 	}
 
 	public void PlaceCueBall(Vector3 position) {
-		position.x = Mathf.Clamp(position.x, table.min.x, table.max.x);
-		position.y = ballController.transform.position.y;
-		position.z = Mathf.Clamp(position.z, table.min.z, table.max.z);
+		// Never on another ball: the first clear spot on a spiral out from the one asked for.
+		Vector3 asked = position;
+		for (int n = 1; ; n++)
+		{
+			position.x = Mathf.Clamp(position.x, table.min.x, table.max.x);
+			position.y = ballController.transform.position.y;
+			position.z = Mathf.Clamp(position.z, table.min.z, table.max.z);
+			if (System.Array.TrueForAll(ballControllers, ball => ball == ballController || ball.ballIsOut || Vector3.Distance(ball.transform.position, position) >= 2f * ballRadius))
+				break;
+			position = asked + Quaternion.Euler(0f, n * 137.5f, 0f) * Vector3.forward * Mathf.Sqrt(n) * 0.5f * ballRadius;
+		}
 		ballController.transform.position = position;
 		Aim(aim);
 	}

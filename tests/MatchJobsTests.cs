@@ -186,9 +186,11 @@ public class MatchJobsTests : GameTest
 		Assert.False(Cue.ballController.ballIsOut);
 		Assert.True(Cue.ballController.gameObject.activeSelf);
 		Assert.Equal(Cue.ballController.initialPosition, Cue.ballController.transform.position);
-		// The computer places the ball and shoots.
-		WaitFor(() => !Cue.allIsSleeping, 5);
+		// The computer places the ball clear of the others and shoots.
+		for (int i = 0; i < 300 && Cue.ballInHand; i++)
+			Commands.Run("wait 0.01");
 		Assert.False(Cue.ballInHand);
+		Assert.All(Cue.ballControllers, ball => Assert.True(ball == Cue.ballController || Vector3.Distance(ball.transform.position, Cue.ballController.transform.position) >= 2f * Cue.ballRadius));
 	}
 
 	[Fact]
