@@ -122,7 +122,6 @@ public class FOGGameManager : MonoBehaviour {
 		if (setMoveInTable)
 		{
 			Global.Popup((server.isMyQueue ? server.myName : server.otherName) + " " + gameInfoErrorText, MainMenuInterfaceManager.SoundEffect(MainMenuInterfaceManager.SFX.Foul));
-			FindObjectOfType<MainMenuInterfaceManager>().PlaySound(MainMenuInterfaceManager.SFX.Foul);
 		}
 		if (needToChangeQueue)
 			server.isMyQueue = !server.isMyQueue;

@@ -223,6 +223,7 @@ public class MatchJobsTests : GameTest
 		StartComputerMatch();
 		Shoot(Cue.ballController.transform.position + new Vector3(0, 0, -0.3f), 0.3f);
 		Assert.Equal("hit no ball", Rules.gameInfoErrorText);
+		Assert.Single(Object.FindObjectsOfType<AudioSource>(), source => source.isPlaying && source.clip == MainMenuInterfaceManager.SoundEffect(MainMenuInterfaceManager.SFX.Foul));
 		Assert.False(Server.isMyQueue);
 		// The computer's own foul gives the player the ball in hand.
 		Server.isMyQueue = true;
