@@ -122,7 +122,6 @@ public class FOGGameManager : MonoBehaviour {
 		if (setMoveInTable)
 		{
 			Global.Popup((server.isMyQueue ? server.myName : server.otherName) + " " + gameInfoErrorText, MainMenuInterfaceManager.SoundEffect(MainMenuInterfaceManager.SFX.Foul));
-			FindObjectOfType<MainMenuInterfaceManager>().PlaySound(MainMenuInterfaceManager.SFX.Foul);
 		}
 		if (needToChangeQueue)
 			server.isMyQueue = !server.isMyQueue;
@@ -166,7 +165,8 @@ public class FOGGameManager : MonoBehaviour {
 	}
 
 	void OnPhotonPlayerDisconnected(PhotonPlayer otherPlayer) {
-		if (!playing)
+		// A leave before play counts as one during play; after game over the result stands.
+		if (FindObjectOfType<InGameScreen>().mode == InGameScreen.InGameMenuMode.GameOver)
 			return;
 		playerDisconnected = true;
 		GameOver(true);

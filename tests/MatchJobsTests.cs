@@ -136,7 +136,7 @@ public class MatchJobsTests : GameTest
 	}
 
 	// Bob joins the room, his stats arrive, the lobby starts the match and his side is ready.
-	static void StartOnlineMatch()
+	static void StartOnlineMatch(bool bobReady = true)
 	{
 		Start();
 		Commands.Run("click Quick Match");
@@ -151,6 +151,8 @@ public class MatchJobsTests : GameTest
 		Assert.NotNull(MultiplayerManager.instance.opponentAvatar);
 		WaitFor(() => Rules != null, 10);
 		Assert.False(Rules.playing);
+		if (!bobReady)
+			return;
 		ExitGames.Client.Photon.Hashtable ready = new ExitGames.Client.Photon.Hashtable();
 		ready[FOGGame.PROPERTIES_PLAYER2_READY] = true;
 		PhotonNetwork.room.SetCustomProperties(ready);
@@ -222,9 +224,11 @@ public class MatchJobsTests : GameTest
 		Assert.False(Cue.ballController.ballIsOut);
 		Assert.True(Cue.ballController.gameObject.activeSelf);
 		Assert.Equal(Cue.ballController.initialPosition, Cue.ballController.transform.position);
-		// The computer places the ball and shoots.
-		WaitFor(() => !Cue.allIsSleeping, 5);
+		// The computer places the ball clear of the others and shoots.
+		for (int i = 0; i < 300 && Cue.ballInHand; i++)
+			Commands.Run("wait 0.01");
 		Assert.False(Cue.ballInHand);
+		Assert.All(Cue.ballControllers, ball => Assert.True(ball == Cue.ballController || Vector3.Distance(ball.transform.position, Cue.ballController.transform.position) >= 2f * Cue.ballRadius));
 	}
 
 	[Fact]
@@ -257,6 +261,7 @@ public class MatchJobsTests : GameTest
 		StartComputerMatch();
 		Shoot(Cue.ballController.transform.position + new Vector3(0, 0, -0.3f), 0.3f);
 		Assert.Equal("hit no ball", Rules.gameInfoErrorText);
+		Assert.Single(Object.FindObjectsOfType<AudioSource>(), source => source.isPlaying && source.clip == MainMenuInterfaceManager.SoundEffect(MainMenuInterfaceManager.SFX.Foul));
 		Assert.False(Server.isMyQueue);
 		// The computer's own foul gives the player the ball in hand.
 		Server.isMyQueue = true;
@@ -282,6 +287,16 @@ public class MatchJobsTests : GameTest
 		Assert.Contains("Opponent has left the room.", Commands.Run("show"));
 		Commands.Run("wait 6");
 		Assert.Contains("Quick Match", Commands.Run("show"));
+	}
+
+	[Fact]
+	public void TheOpponentLeavingBeforePlayStartsWinsTheMatch()
+	{
+		StartOnlineMatch(false);
+		Assert.Contains("WaitingForGame", Commands.Run("show"));
+		Photon.RemotePlayer.Leave();
+		WaitFor(() => Object.FindObjectOfType<GameOverScreen>() != null, 5);
+		Assert.Equal(1, PlayerStats.numberOfWins);
 	}
 
 	[Fact]
@@ -361,6 +376,22 @@ public class MatchJobsTests : GameTest
 		Assert.True(MultiplayerManager.instance.inGame && Rules.playing);
 		// Round two: the computer breaks.
 		Assert.False(Server.isMyQueue);
+	}
+
+	[Fact]
+	public void ATurnPassedAsTheRematchStartsHolds()
+	{
+		StartComputerMatch();
+		Shoot(LineUp(8), 0.5f);
+		WaitFor(() => Object.FindObjectOfType<GameOverScreen>() != null, 5);
+		// As in round three the player breaks; his foul at once passes the turn.
+		MultiplayerManager.instance.round++;
+		Commands.Run("click Play Again");
+		WaitFor(() => Rules && Rules.playing, 1);
+		Shoot(Cue.ballController.transform.position + new Vector3(0, 0, -0.3f), 0.05f);
+		Assert.NotNull(Object.FindObjectOfType<GameOverScreen>());
+		Assert.False(Server.isMyQueue);
+		WaitFor(() => !Cue.allIsSleeping, 5);
 	}
 
 	[Fact]
