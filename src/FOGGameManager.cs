@@ -122,6 +122,8 @@ public class FOGGameManager : MonoBehaviour {
 		if (setMoveInTable)
 		{
 			Global.Popup((server.isMyQueue ? server.myName : server.otherName) + " " + gameInfoErrorText, MainMenuInterfaceManager.SoundEffect(MainMenuInterfaceManager.SFX.Foul));
+			// A popup already open sounds again: its source replays the clip just set.
+			FindObjectOfType<FOGPopup>().audio.Play();
 		}
 		if (needToChangeQueue)
 			server.isMyQueue = !server.isMyQueue;

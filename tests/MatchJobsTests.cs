@@ -258,11 +258,19 @@ public class MatchJobsTests : GameTest
 	[Fact]
 	public void HittingNoBallIsAFoulAndTheBallInHandMovesByDragging()
 	{
+		// Each foul plays the Foul clip on exactly one source.
+		System.Action foulSounds = () => Assert.Single(Object.FindObjectsOfType<AudioSource>(), source => source.isPlaying && source.clip == MainMenuInterfaceManager.SoundEffect(MainMenuInterfaceManager.SFX.Foul));
 		StartComputerMatch();
 		Shoot(Cue.ballController.transform.position + new Vector3(0, 0, -0.3f), 0.3f);
 		Assert.Equal("hit no ball", Rules.gameInfoErrorText);
-		Assert.Single(Object.FindObjectsOfType<AudioSource>(), source => source.isPlaying && source.clip == MainMenuInterfaceManager.SoundEffect(MainMenuInterfaceManager.SFX.Foul));
+		foulSounds();
 		Assert.False(Server.isMyQueue);
+		// After the computer's turn, a second foul while the first one's popup is still open sounds too.
+		WaitFor(() => Server.isMyQueue && Cue.allIsSleeping, 20);
+		Assert.True(Object.FindObjectOfType<FOGPopup>().popup.activeSelf);
+		Shoot(Cue.ballController.transform.position + new Vector3(0, 0, -0.3f), 0.3f);
+		Assert.Equal("hit no ball", Rules.gameInfoErrorText);
+		foulSounds();
 		// The computer's own foul gives the player the ball in hand.
 		Server.isMyQueue = true;
 		Cue.ballInHand = true;
