@@ -268,7 +268,9 @@ public class MatchJobsTests : GameTest
 		// After the computer's turn, a second foul while the first one's popup is still open sounds too.
 		WaitFor(() => Server.isMyQueue && Cue.allIsSleeping, 20);
 		Assert.True(Object.FindObjectOfType<FOGPopup>().popup.activeSelf);
-		Shoot(Cue.ballController.transform.position + new Vector3(0, 0, -0.3f), 0.3f);
+		Vector3 cueBall = Cue.ballController.transform.position;
+		Vector3 nearest = Cue.ballControllers.Where(ball => ball != Cue.ballController && !ball.ballIsOut).OrderBy(ball => Vector3.Distance(ball.transform.position, cueBall)).First().transform.position;
+		Shoot(2 * cueBall - nearest, 0.1f);
 		Assert.Equal("hit no ball", Rules.gameInfoErrorText);
 		foulSounds();
 		// The computer's own foul gives the player the ball in hand.
@@ -340,6 +342,26 @@ public class MatchJobsTests : GameTest
 		Assert.Equal("hit the wrong ball first", Rules.gameInfoErrorText);
 		Assert.False(Server.isMyQueue);
 		Assert.True(Cue.ballInHand);
+	}
+
+	[Fact]
+	public void ACueBallRestingAgainstABallHitsItWhenDrivenIntoIt()
+	{
+		StartComputerMatch();
+		// Driven into the ball it rests against, the cue ball pots it: the player's group, the turn kept.
+		Vector3 target = LineUp(3, 0.2f + 1.9f * Cue.ballRadius);
+		Commands.Run("wait 0.1");
+		Assert.DoesNotContain("Foul", Shoot(target, 0.5f));
+		Assert.True(Ball(3).ballIsOut);
+		Assert.Equal(1, Rules.myGroup);
+		Assert.True(Server.isMyQueue);
+		Assert.False(Cue.ballInHand);
+		// Shot away from the ball it rests against, the cue ball hits no ball.
+		target = LineUp(5, 0.2f + 1.9f * Cue.ballRadius);
+		Commands.Run("wait 0.1");
+		Shoot(2 * Cue.ballController.transform.position - target, 0.05f);
+		Assert.Equal("hit no ball", Rules.gameInfoErrorText);
+		Assert.False(Server.isMyQueue);
 	}
 
 	[Fact]

@@ -1,4 +1,5 @@
-// Stands in for Unity's physics, plain: velocity and drag, sleep, sphere bounces, cushions, triggers. No gravity.
+// Stands in for Unity's physics, plain: velocity and drag, sleep, sphere bounces, cushions, triggers, contacts
+// (Enter, Stay while a body of the pair is awake, Exit). No gravity.
 using System;
 using System.Collections.Generic;
 
@@ -183,6 +184,7 @@ namespace UnityEngine
 			touching = now;
 			foreach ((Collider a, Collider b) in now)
 				if (!before.Contains((a, b))) Contact(a, b, "Enter");
+				else if (Awake(a.attachedRigidbody) || Awake(b.attachedRigidbody)) Contact(a, b, "Stay");
 			foreach ((Collider a, Collider b) in before)
 				if (!now.Contains((a, b)) && a && b && a.gameObject.activeInHierarchy && b.gameObject.activeInHierarchy) Contact(a, b, "Exit");
 
@@ -193,6 +195,8 @@ namespace UnityEngine
 					r.sleeping = true;
 				}
 		}
+
+		static bool Awake(Rigidbody r) { return r && !r.isKinematic && !r.sleeping; }
 
 		static void Contact(Collider a, Collider b, string phase)
 		{
