@@ -22,6 +22,8 @@ public class EntranceFee : MonoBehaviour {
 			blah = GetComponentInChildren<Button>();
 		}
 		MultiplayerManager.instance.fee = this;
+		// The fee and canCharge hold as soon as it shows, before its first Update.
+		Update ();
 	}
 
 	void Update () {

@@ -141,13 +141,16 @@ public class MainMenuPanel : MonoBehaviour {
 			quickMatchButton.interactable = entranceFee ? entranceFee.canCharge : true;
 			quickMatchText.text = "Quick Match";
 			StopCoroutine ("ConnectionTimer");
-			// The flag is cleared before invoking the click, so the automatic quick match fires
-			// only once.
+			// The flag is cleared before the click, so the automatic quick match fires only once;
+			// with coins short it is refused as a tap on the fee is.
 			if(AutoLobby.active)
 			{
 				multiplayerManager.AutoLobby = false;
 				AutoLobby.active = false;
-				quickMatchButton.onClick.Invoke();
+				if (quickMatchButton.interactable)
+					quickMatchButton.onClick.Invoke();
+				else
+					entranceFee.OnClick();
 			}
 		}
 

@@ -133,6 +133,15 @@ public class MatchJobsTests : GameTest
 		Commands.Run("wait 3");
 		WaitFor(() => Rules && Rules.playing);
 		Assert.Equal(coins - MultiplayerManager.instance.defeatPrize / 2, PlayerStats.coins);
+		// With fewer coins than the fee, New opponent is refused as Quick Match is: no match, no charge.
+		PlayerStats.coins = MultiplayerManager.instance.defeatPrize / 2 - 1;
+		Commands.Run("click Menu");
+		Commands.Run("wait 1");
+		string log = Commands.Run("click Exit To Lobby") + Commands.Run("wait 10");
+		Assert.Contains("Can't Charge!", log);
+		Assert.Contains("Quick Match", Commands.Run("show"));
+		Assert.False(Rules);
+		Assert.Equal(MultiplayerManager.instance.defeatPrize / 2 - 1, PlayerStats.coins);
 	}
 
 	// Bob joins the room, his stats arrive, the lobby starts the match and his side is ready.
