@@ -141,8 +141,8 @@ public class MainMenuPanel : MonoBehaviour {
 			quickMatchButton.interactable = entranceFee ? entranceFee.canCharge : true;
 			quickMatchText.text = "Quick Match";
 			StopCoroutine ("ConnectionTimer");
-			// The flag is cleared before the click, so the automatic quick match fires only once;
-			// with coins short it is refused as a tap on the fee is.
+			// The flag is cleared before invoking the click, so the automatic quick match fires
+			// only once. With coins short it is refused as a tap on the fee is.
 			if(AutoLobby.active)
 			{
 				multiplayerManager.AutoLobby = false;
