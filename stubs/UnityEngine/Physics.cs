@@ -154,7 +154,7 @@ namespace UnityEngine
 					if (ra == rb || ignoredLayers[a.gameObject.layer, b.gameObject.layer] || !Touch(a, b, out Vector3 n, out float depth)) continue;
 					now.Add((a, b));
 					bool da = ra && !ra.isKinematic, db = rb && !rb.isKinematic;
-					if (a.isTrigger || b.isTrigger || (!da || ra.sleeping) && (!db || rb.sleeping)) continue;
+					if (a.isTrigger || b.isTrigger || !Awake(ra) && !Awake(rb)) continue;
 					Vector3 va = da ? ra.v : Vector3.zero, vb = db ? rb.v : Vector3.zero;
 					float approach = Vector3.Dot(va - vb, n);
 					if (da && db)
