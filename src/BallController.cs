@@ -31,7 +31,7 @@ public class BallController : MonoBehaviour {
 
 	// A ball the cue ball rests against makes no new contact: driven into it, it is hit all the same.
 	void OnCollisionStay(Collision collision) {
-		if (collision.rigidbody && Vector3.Dot(collision.rigidbody.velocity, collision.transform.position - transform.position) > 0)
+		if (Vector3.Dot(collision.relativeVelocity, collision.transform.position - transform.position) < 0)
 			OnCollisionEnter(collision);
 	}
 }

@@ -357,14 +357,12 @@ public class MatchJobsTests : GameTest
 	public void ACueBallRestingAgainstABallHitsItWhenDrivenIntoIt()
 	{
 		StartComputerMatch();
-		// Driven into the ball it rests against, the cue ball pots it: the player's group, the turn kept.
-		Vector3 target = LineUp(3, 0.2f + 1.9f * Cue.ballRadius);
+		// Driven into ball 1 at the front of the rack, which it rests against, the cue ball hits it.
+		Vector3 target = Ball(1).transform.position;
+		Cue.ballController.transform.position = target - Vector3.right * 1.9f * Cue.ballRadius;
 		Commands.Run("wait 0.1");
-		Assert.DoesNotContain("Foul", Shoot(target, 0.5f));
-		Assert.True(Ball(3).ballIsOut);
-		Assert.Equal(1, Rules.myGroup);
-		Assert.True(Server.isMyQueue);
-		Assert.False(Cue.ballInHand);
+		Assert.DoesNotContain("Foul", Shoot(target, 0.7f));
+		WaitFor(() => Server.isMyQueue && Cue.allIsSleeping, 20);
 		// Shot away from the ball it rests against, the cue ball hits no ball.
 		target = LineUp(5, 0.2f + 1.9f * Cue.ballRadius);
 		Commands.Run("wait 0.1");

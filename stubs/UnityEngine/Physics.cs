@@ -1,5 +1,6 @@
 // Stands in for Unity's physics, plain: velocity and drag, sleep, sphere bounces, cushions, triggers, contacts
-// (Enter, Stay while a body of the pair is awake, Exit). No gravity.
+// (Enter, Stay while a body of the pair is awake, Exit; relativeVelocity is the other body's velocity less this one's,
+// from before the pair's bounce). No gravity.
 using System;
 using System.Collections.Generic;
 
@@ -63,6 +64,7 @@ namespace UnityEngine
 	public class Collision
 	{
 		public Collider collider { get; internal set; }
+		public Vector3 relativeVelocity { get; internal set; }
 		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
 		public GameObject gameObject { get { return collider.gameObject; } }
 		public Transform transform { get { return collider.transform; } }
@@ -71,7 +73,7 @@ namespace UnityEngine
 	public static class Physics
 	{
 		static readonly bool[,] ignoredLayers = new bool[32, 32];
-		static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+		static Dictionary<(Collider, Collider), Vector3> touching = new Dictionary<(Collider, Collider), Vector3>();
 
 		public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
 		public static float bounceThreshold { get; set; } = 2;
@@ -145,17 +147,17 @@ namespace UnityEngine
 					}
 			foreach (Rigidbody r in bodies) if (!r.sleeping) r.Integrate(dt);
 
-			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
+			Dictionary<(Collider, Collider), Vector3> now = new Dictionary<(Collider, Collider), Vector3>();
 			for (int i = 0; i < cols.Count; i++)
 				for (int j = i + 1; j < cols.Count; j++)
 				{
 					Collider a = cols[i], b = cols[j];
 					Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
 					if (ra == rb || ignoredLayers[a.gameObject.layer, b.gameObject.layer] || !Touch(a, b, out Vector3 n, out float depth)) continue;
-					now.Add((a, b));
 					bool da = ra && !ra.isKinematic, db = rb && !rb.isKinematic;
-					if (a.isTrigger || b.isTrigger || !Awake(ra) && !Awake(rb)) continue;
 					Vector3 va = da ? ra.v : Vector3.zero, vb = db ? rb.v : Vector3.zero;
+					now[(a, b)] = vb - va;
+					if (a.isTrigger || b.isTrigger || !Awake(ra) && !Awake(rb)) continue;
 					float approach = Vector3.Dot(va - vb, n);
 					if (da && db)
 					{
@@ -180,13 +182,13 @@ namespace UnityEngine
 					}
 				}
 
-			HashSet<(Collider, Collider)> before = touching;
+			Dictionary<(Collider, Collider), Vector3> before = touching;
 			touching = now;
-			foreach ((Collider a, Collider b) in now)
-				if (!before.Contains((a, b))) Contact(a, b, "Enter");
-				else if (Awake(a.attachedRigidbody) || Awake(b.attachedRigidbody)) Contact(a, b, "Stay");
-			foreach ((Collider a, Collider b) in before)
-				if (!now.Contains((a, b)) && a && b && a.gameObject.activeInHierarchy && b.gameObject.activeInHierarchy) Contact(a, b, "Exit");
+			foreach (((Collider a, Collider b), Vector3 relative) in now)
+				if (!before.ContainsKey((a, b))) Contact(a, b, "Enter", relative);
+				else if (Awake(a.attachedRigidbody) || Awake(b.attachedRigidbody)) Contact(a, b, "Stay", relative);
+			foreach (((Collider a, Collider b), Vector3 relative) in before)
+				if (!now.ContainsKey((a, b)) && a && b && a.gameObject.activeInHierarchy && b.gameObject.activeInHierarchy) Contact(a, b, "Exit", relative);
 
 			foreach (Rigidbody r in bodies)
 				if (!r.sleeping && 0.5f * r.v.sqrMagnitude < sleepThreshold)
@@ -198,11 +200,11 @@ namespace UnityEngine
 
 		static bool Awake(Rigidbody r) { return r && !r.isKinematic && !r.sleeping; }
 
-		static void Contact(Collider a, Collider b, string phase)
+		static void Contact(Collider a, Collider b, string phase, Vector3 relative)
 		{
 			bool trigger = a.isTrigger || b.isTrigger;
-			Engine.Send(a.gameObject, (trigger ? "OnTrigger" : "OnCollision") + phase, trigger ? (object)b : new Collision { collider = b }, SendMessageOptions.DontRequireReceiver);
-			Engine.Send(b.gameObject, (trigger ? "OnTrigger" : "OnCollision") + phase, trigger ? (object)a : new Collision { collider = a }, SendMessageOptions.DontRequireReceiver);
+			Engine.Send(a.gameObject, (trigger ? "OnTrigger" : "OnCollision") + phase, trigger ? (object)b : new Collision { collider = b, relativeVelocity = relative }, SendMessageOptions.DontRequireReceiver);
+			Engine.Send(b.gameObject, (trigger ? "OnTrigger" : "OnCollision") + phase, trigger ? (object)a : new Collision { collider = a, relativeVelocity = -relative }, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 }
