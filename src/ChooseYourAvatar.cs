@@ -206,7 +206,8 @@ public class ChooseYourAvatar : MonoBehaviour
         Color[] pixels = new Color[bytes.Length / 3];
         for (int i = 0; i < pixels.Length; i++)
         {
-            // Alpha is never set, so it stays 0 in every returned colour.
+            // Alpha is not sent, so every pixel comes back opaque.
+            pixels[i].a = 1;
             pixels[i].r = bytes[3 * i];
             pixels[i].g = bytes[3 * i + 1];
             pixels[i].b = bytes[3 * i + 2];

@@ -96,8 +96,7 @@ public class CueController : MonoBehaviour {
 	}
 
 	public void SetCamera(bool _3D) {
-		// The player's 3D choice holds on every turn.
-		cameraChange.Change(_3D || InGameScreen.is3D);
+		cameraChange.Change(_3D);
 	}
 
 	void Update() {

@@ -125,6 +125,18 @@ public class FOGAnimation : MonoBehaviour {
 			case AnimationTransform.Translate:
                 containerRT.anchoredPosition = CurrentTransform;
 				break;
+			case AnimationTransform.Alpha:
+				if(gfx) {
+					Color c = gfx.color;
+					c.a = CurrentTransform.x;
+					gfx.color = c;
+				}
+				break;
+			case AnimationTransform.Colour:
+				if(gfx) {
+					gfx.color = new Color(CurrentTransform.x,CurrentTransform.y,CurrentTransform.z,gfx.color.a);
+				}
+				break;
 			}
 			
 			if(Time.time-animationStart > animationTime)

@@ -161,6 +161,7 @@ public class FOGGame : MonoBehaviour {
     void Awake() {
         if (me) {
             Destroy(this);
+            return;
         }
         else {
             me = this;

@@ -204,6 +204,7 @@ public class GameOverScreen : MonoBehaviour {
         acceptButton.gameObject.SetActive(true);
         insideRoom = false;
         waitingTimer = Time.time;
+        opponentLeftTimer = 0f;
         challengeAcceptedText.text = string.Empty;
         multiplayerManager.clientAccepted = false;
         multiplayerManager.opponentAccepted = false;
@@ -220,8 +221,8 @@ public class GameOverScreen : MonoBehaviour {
     void Update()
     {
         // Fewer than two players in the room counts as the opponent leaving, except against the
-        // AI. PhotonNetwork.room must not be null here.
-        if (PhotonNetwork.room.playerCount < 2 && !multiplayerManager.playWithAI)
+        // AI. After Back To Menu has disconnected there is no room.
+        if (PhotonNetwork.room != null && PhotonNetwork.room.playerCount < 2 && !multiplayerManager.playWithAI)
         {
             opponentLeft = true;
         }

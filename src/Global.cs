@@ -887,8 +887,9 @@ public class Global : MonoBehaviour
 	
 	public static Texture2D getScreenshot()
 	{
-		Texture2D tex = new Texture2D(1024, 700);
-		tex.ReadPixels(new Rect(0, 0, UnityEngine.Screen.width, UnityEngine.Screen.width / 1024 * 700), 0, 0);
+		int height = Mathf.Min(UnityEngine.Screen.height, UnityEngine.Screen.width * 700 / 1024);
+		Texture2D tex = new Texture2D(UnityEngine.Screen.width, height);
+		tex.ReadPixels(new Rect(0, 0, UnityEngine.Screen.width, height), 0, 0);
 		return tex;
 	}
 	

@@ -171,15 +171,15 @@ public class InGameScreen : MonoBehaviour {
 
 
                 // The camera is set every frame while in Game: 3D while the opponent plays,
-                // otherwise not.
+                // otherwise as the player chose.
                 if (ServerController.serverController)
                 {
 
-                    OnAskForCamera(!ServerController.serverController.isMyQueue);
+                    OnAskForCamera(is3D || !ServerController.serverController.isMyQueue);
                 }
                 else
                 {
-                    OnAskForCamera(false);
+                    OnAskForCamera(is3D);
                 }
 
                 break;
@@ -308,7 +308,7 @@ public class InGameScreen : MonoBehaviour {
         {
             if (_3DCameraControl) _3DCameraControl.SetActive(false);
         }
-        cueController.SetCamera(_3D);
+        if (cueController) cueController.SetCamera(_3D);
     }
 
     public void OnExitToLobby()
@@ -399,6 +399,6 @@ public class InGameScreen : MonoBehaviour {
         cueController.isTutorial = false;
 
         PracticeModeOverlay.gameObject.SetActive(true);
-        TutorialModeOverlay.gameObject.SetActive(false);
+        if(TutorialModeOverlay)TutorialModeOverlay.gameObject.SetActive(false);
     }
 }

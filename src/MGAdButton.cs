@@ -43,12 +43,17 @@ public class MGAdButton : MonoBehaviour
         if(Global.myInstance)
         {
 
-            // With no cached ad the default texture is used; the rect always uses the default
-            // texture's size, so a cached ad of another size is cropped to it.
-            AdvertTexture.sprite = Sprite.Create(Global.getAdInfo() != null ? Global.getAdInfo().Image : (Global.myInstance.defaultAd), new Rect(0,0,Global.myInstance.defaultAd.width,Global.myInstance.defaultAd.height), new Vector2(0, 0), 0.25f);
+            // With no cached ad the default texture is used; the rect takes the shown texture's size.
+            Texture2D image = Global.getAdInfo() != null ? Global.getAdInfo().Image : (Global.myInstance.defaultAd);
+            AdvertTexture.sprite = Sprite.Create(image, new Rect(0,0,image.width,image.height), new Vector2(0, 0), 0.25f);
             adURL = Global.getAdInfo() != null ? Global.getAdInfo().ClickURL : string.Empty;
         }
     }
+
+	void OnDisable()
+	{
+		MoreGamers.OnBannerReceived -= OnBannerReceivedHandler;
+	}
 	
 	private void OnBannerReceivedHandler(object sender, EventBannerArgs args)
 	{
@@ -61,9 +66,9 @@ public class MGAdButton : MonoBehaviour
             
             Texture2D t1 = args.Image;
             Texture2D t2 = args.Image;
-            // t1 and t2 are the same texture, so Shown is false only when the banner is the
-            // default ad.
-            bool Shown = (t2 == t1) && t2 != Global.myInstance.defaultAd;
+            // t1 and t2 are the same texture, so Shown is true only when the banner is the
+            // default ad, and a real banner sends AdShown.
+            bool Shown = (t2 == t1) && t2 == Global.myInstance.defaultAd;
 
 
             Sprite s = Sprite.Create(t1, new Rect(0, 0, t1.width, t1.height), new Vector2(0, 0), 0.25f);

@@ -63,8 +63,8 @@ public class MessengerWall : MonoBehaviour
         // How many rows fit; e.g. a 400 high content area with 50 high rows gives 8.
         int rowsMax = (int)(scroller.rect.height / containerH);
         print(rowsMax + " rows max");
-        // Integer division: with 17 messages this compares 8 rows, not 9, against rowsMax.
-        bool scrollWanted = (messages.Length / 2 > rowsMax);
+        // Rounded up: with 17 messages this compares 9 rows against rowsMax.
+        bool scrollWanted = (Mathf.CeilToInt(messages.Length / 2.0f) > rowsMax);
         for (int i = 0; i < messages.Length; i++)
         {
             // Filled from the last message backwards, so row 0 at the bottom holds the last

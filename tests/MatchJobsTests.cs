@@ -304,8 +304,11 @@ public class MatchJobsTests : GameTest
 		WaitFor(() => Object.FindObjectOfType<GameOverScreen>() != null, 5);
 		Assert.Equal(1, PlayerStats.numberOfWins);
 		Assert.Contains("Opponent has left the room.", Commands.Run("show"));
+		int ads = 0;
+		Global.myInstance.OnAdExit = delegate { ads++; };
 		Commands.Run("wait 6");
 		Assert.Contains("Quick Match", Commands.Run("show"));
+		Assert.Equal(1, ads);
 	}
 
 	[Fact]
@@ -384,6 +387,9 @@ public class MatchJobsTests : GameTest
 		Assert.Equal(losses + 1, PlayerStats.numberOfLosses);
 		Assert.Equal(coins, PlayerStats.coins);
 		Assert.Contains("BlueLost: Lost", Commands.Run("show"));
+		Commands.Run("click Back To Menu");
+		Commands.Run("wait 3");
+		Assert.Contains("Quick Match", Commands.Run("show"));
 	}
 
 	[Fact]
@@ -436,10 +442,12 @@ public class MatchJobsTests : GameTest
 	{
 		StartComputerMatch();
 		CameraProjectionChange view = Object.FindObjectOfType<CameraProjectionChange>();
+		InGameScreen screen = Object.FindObjectOfType<InGameScreen>();
 		Commands.Run("click Camera");
 		Assert.True(view.isChanging());
 		Commands.Run("wait 1");
 		Assert.False(view._2D.orthographic);
+		Assert.True(screen._3DCameraControl.activeSelf);
 		Assert.Equal(view._3D.transform.position, view._2D.transform.position);
 		Commands.Run("click Camera");
 		Commands.Run("wait 1");
@@ -452,7 +460,6 @@ public class MatchJobsTests : GameTest
 		Commands.Run("wait 0.1");
 		Assert.Equal(1, Time.timeScale);
 
-		InGameScreen screen = Object.FindObjectOfType<InGameScreen>();
 		Commands.Run("key Escape");
 		Commands.Run("wait 1");
 		Assert.Equal(InGameScreen.InGameMenuMode.ExitPromptOn, screen.mode);

@@ -279,7 +279,9 @@ public class MenuJobsTests : GameTest
 		Global.myInstance.OnGameLoad = delegate (SavedGameRequestStatus status, byte[] data) { loaded = data; };
 		Global.OpenSavedGame("profile");
 		byte[] saved = Global.SaveDataToByteArray(new[] { "com.fog.cue.gold" });
-		Global.SaveGame(opened, saved, TimeSpan.FromMinutes(5), Global.getScreenshot());
+		Texture2D shot = Global.getScreenshot();
+		Assert.Equal(new Vector2(Screen.width, Screen.height), new Vector2(shot.width, shot.height));
+		Global.SaveGame(opened, saved, TimeSpan.FromMinutes(5), shot);
 		Assert.Contains("PopupText: Game saved!", Show());
 		Global.LoadGameData(opened);
 		Assert.Equal(saved, loaded);

@@ -137,6 +137,18 @@ public class RulesTests : GameTest
 		Assert.Equal(floats, ChooseYourAvatar.joinArray(chunks));
 		Assert.Equal(2, ChooseYourAvatar.splitArray(new float[65534]).Count);
 		Assert.Single(ChooseYourAvatar.splitArray(new float[32767]));
+		Assert.Equal(new[] { Color.red }, ChooseYourAvatar.FloatsToColours(new[] { 1f, 0f, 0f }));
+	}
+
+	[Fact]
+	public void AnAlphaAnimationFadesInWhenPlayedForward()
+	{
+		Image image = new GameObject("Fade").AddComponent<Image>();
+		image.color = Color.clear;
+		GameStart.Ui.Animation(image.gameObject, FOGAnimation.AnimationTransform.Alpha, Vector3.zero, Vector3.one, false).Trigger();
+		for (int i = 0; i < 60; i++)
+			Host.Frame();
+		Assert.Equal(1f, image.color.a);
 	}
 
 	[Fact]
