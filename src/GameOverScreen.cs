@@ -425,7 +425,7 @@ public class GameOverScreen : MonoBehaviour {
         OnGameOverOut.enabled = true;
         yield return new WaitForSeconds(1f);
         PhotonNetwork.Disconnect();
-        Application.LoadLevel(1);
+        Application.LoadLevel(MultiplayerManager.MAIN_MENU);
     }
 
     private IEnumerator WaitAndDisable()

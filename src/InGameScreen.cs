@@ -234,7 +234,7 @@ public class InGameScreen : MonoBehaviour {
                 {
                     // The interstitial is shown before loading scene index 1.
                     Global.ShowInterstitial();
-                    Application.LoadLevel(1);
+                    Application.LoadLevel(MultiplayerManager.MAIN_MENU);
                 }
                 break;
             case InGameMenuMode.GameOver:

@@ -24,8 +24,7 @@ public class LoadingScreen : MonoBehaviour
     {
         Debug.Log("Starting Load...");
         // Loads the scene with build index 1.
-        AsyncOperation async = Application.LoadLevelAsync(1);
-        yield return async;
+        yield return Application.LoadLevelAsync(MultiplayerManager.MAIN_MENU);
         Debug.Log("Loading complete");
     }
 

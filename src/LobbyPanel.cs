@@ -349,7 +349,7 @@ public class LobbyPanel : MonoBehaviour
         PhotonNetwork.Disconnect ();
         
 
-        Application.LoadLevel (1);
+        Application.LoadLevel (MultiplayerManager.MAIN_MENU);
 	}
 
 

@@ -314,7 +314,7 @@ public class MainMenuInterfaceManager : MonoBehaviour
             mainMenu.anchoredPosition = initMainMenuPos;
             // Reached when the main menu is home; this reloads scene 1 and runs every frame until
             // the load happens.
-            Application.LoadLevel(1);
+            Application.LoadLevel(MultiplayerManager.MAIN_MENU);
         }
 
         if (Vector2.Distance(currentScreen.anchoredPosition, currentOrigin) > 0.05f)

@@ -288,7 +288,7 @@ public class NewLobby : MonoBehaviour {
 		// delay for a bit until we are no longer in a room and then reconnect
 		yield return new WaitForSeconds(1);
 		PhotonNetwork.Disconnect ();
-		Application.LoadLevel (1);
+		Application.LoadLevel (MultiplayerManager.MAIN_MENU);
 	}
 
 	IEnumerator WaitAndDisable()
