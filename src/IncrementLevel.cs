@@ -15,18 +15,18 @@ public class IncrementLevel : MonoBehaviour {
 
 
         // This runs once per enable. Local shows the level from XP; otherwise it appends "+".
-        if (!flag) return;
+        if (!needsUpdate) return;
 
         levelText.text = isLocal ? FOGGame.XPToLevel(PlayerStats.xp).ToString() : levelText.text + "+";
 
-        flag = false;
+        needsUpdate = false;
 	}
 
-    protected bool flag;
+    protected bool needsUpdate;
     public bool isLocal;
 
     void OnEnable()
     {
-        flag = true;
+        needsUpdate = true;
     }
 }

@@ -12,7 +12,7 @@ public class LoadingScreen : MonoBehaviour
     /// <summary>
     /// Static, so the level load starts only once per run, even if this screen is created again.
     /// </summary>
-    public static bool flag = false;
+    public static bool loadStarted = false;
     private float timer;
 
     void Start()
@@ -30,10 +30,10 @@ public class LoadingScreen : MonoBehaviour
 
     void Update()
     {
-        if (!flag)
+        if (!loadStarted)
         {
             Debug.Log("Flag has not been set");
-            flag = true;
+            loadStarted = true;
             Debug.Log("Flag has been set");
             StartCoroutine(Load());
         }

@@ -26,7 +26,7 @@ public abstract class GameTest : IDisposable
 	// The game's statics start fresh, as in a new process.
 	protected static void NewProcess()
 	{
-		LoadingScreen.flag = false;
+		LoadingScreen.loadStarted = false;
 		MainMenuInterfaceManager.firstRun = true;
 		ChooseYourAvatar.AVATAR = null;
 	}
