@@ -182,8 +182,7 @@ public class ChooseYourAvatar : MonoBehaviour
             float[] subArray = new float[arraySize];
             for (int j = 0; j < arraySize; j++)
             {
-                int index = i * 32767 + j;
-                subArray[j] = bytes[index];
+                subArray[j] = bytes[i * 32767 + j];
             }
             arrayList.Add(subArray);
         }

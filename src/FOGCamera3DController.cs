@@ -26,7 +26,7 @@ public class FOGCamera3DController : MonoBehaviour {
             return;
 
         if(!camera3dSlider) {
-			GameObject camera3dSliderObject = GameObject.Find("CameraCircularSlider") as GameObject;
+			GameObject camera3dSliderObject = GameObject.Find("CameraCircularSlider");
 			if(!camera3dSliderObject)
 				return;
 			

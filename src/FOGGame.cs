@@ -127,8 +127,7 @@ public class FOGGame : MonoBehaviour {
     /// Overload that directly uses my own cue, and always sets it to me
     /// </summary>
     public void SkinCue(string cueM) {
-        var maybeCueMaterial = Resources.Load<Material>(cueM);
-        RealCue.material = maybeCueMaterial;
+        RealCue.material = Resources.Load<Material>(cueM);
         (UICue.GetComponent<UnityEngine.UI.Image>()).sprite = FOGBiller.GetItem(cueM).itemImage;
     }
     public Color Player1Colour = Color.blue;

@@ -260,9 +260,8 @@ public class Global : MonoBehaviour
 		
 		if (MoreGamersID == string.Empty || !myMoreGames)	return;
 		
-		Type	t = typeof(MoreGamers);
-		FieldInfo	f1 = typeof(MoreGamers).GetField("m_moreGamersGameID", BindingFlags.NonPublic | BindingFlags.Instance);
-		f1.SetValue(Singleton<MoreGamers>.Instance, MoreGamersID);
+		FieldInfo	gameIdField = typeof(MoreGamers).GetField("m_moreGamersGameID", BindingFlags.NonPublic | BindingFlags.Instance);
+		gameIdField.SetValue(Singleton<MoreGamers>.Instance, MoreGamersID);
 		
 		FieldInfo	f2 = typeof(MoreGamers).GetField("m_store", BindingFlags.NonPublic | BindingFlags.Instance);
 		if (SystemInfo.deviceModel.Contains("Amazon"))
@@ -461,7 +460,6 @@ public class Global : MonoBehaviour
 	
 	public static void	LoadInHouse(int slot = 1)
 	{
-		Type t = typeof(MoreGamers);
 		FieldInfo f = typeof(MoreGamers).GetField("instanceCreated", BindingFlags.NonPublic | BindingFlags.Static);
 		var _instanceCreated = (bool) f.GetValue(null);
 		if (_instanceCreated)
@@ -589,8 +587,7 @@ public class Global : MonoBehaviour
 	{
 		if (!tex)	return	null;
 		
-		Texture2D	ret	=	tex;
-		return	ret;
+		return	tex;
 	}
 	
 	public enum			Where	{	Left, Right	}
@@ -813,8 +810,7 @@ public class Global : MonoBehaviour
 		try
 		{
 			BinaryFormatter bf = new BinaryFormatter();
-			T player = (T) bf.Deserialize(ms);
-			return player;
+			return (T) bf.Deserialize(ms);
 		}
 		catch (Exception e)
 		{

@@ -71,8 +71,7 @@ public class MGAdButton : MonoBehaviour
             bool Shown = (t2 == t1) && t2 == Global.myInstance.defaultAd;
 
 
-            Sprite s = Sprite.Create(t1, new Rect(0, 0, t1.width, t1.height), new Vector2(0, 0), 0.25f);
-            AdvertTexture.sprite = s;
+            AdvertTexture.sprite = Sprite.Create(t1, new Rect(0, 0, t1.width, t1.height), new Vector2(0, 0), 0.25f);
             if (!Shown)
             {
                 print("Has not been shown before");

@@ -889,8 +889,7 @@ public class MultiplayerManager : MonoBehaviour {
 
     IEnumerator WaitForAIToAccept()
     {
-		float time = Random.Range(2f, 5f);
-		yield return new WaitForSeconds(time);
+		yield return new WaitForSeconds(Random.Range(2f, 5f));
         SpectatorAccepted();
     }
 

@@ -42,7 +42,7 @@ public class NewLobby : MonoBehaviour {
 		Debug.Log ("IT STARTS");
 		menuManager.menuMode = MenuMode.WaitingLobby;
 		waitingTimer = Time.time;
-		(MultiplayerManager.instance as MultiplayerManager).JoinRandomRoom ();
+		MultiplayerManager.instance.JoinRandomRoom ();
 		// The float overload of Random.Range includes its upper end, so the AI timeout lies
 		// between 11 and 24 seconds with the default values.
 		timeoutForAI = UnityEngine.Random.Range (WAIT_FOR_AI_PLAYER_TIMEOUT_LOW, WAIT_FOR_AI_PLAYER_TIMEOUT_HIGH + 1);
@@ -72,7 +72,7 @@ public class NewLobby : MonoBehaviour {
 				// frame.
 				myState = LobbyState._2FoundOpponent;
 				Step2 ();
-				(MultiplayerManager.instance as MultiplayerManager).AIOpponent();
+				MultiplayerManager.instance.AIOpponent();
 			}
 		}
 
