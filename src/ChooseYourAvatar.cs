@@ -20,7 +20,7 @@ public class ChooseYourAvatar : MonoBehaviour
     /// </summary>
     public const string AVATAR_DIMENSIONS = "Avatar dimensions";
 
-    private Avatar script;
+    private Avatar googleAvatar;
     // Use this for initialization
     void Start()
     {
@@ -35,12 +35,12 @@ public class ChooseYourAvatar : MonoBehaviour
         switch (PlayerStats.hasGoogle)
         {
             case 1:
-                if (!script)
+                if (!googleAvatar)
                 {
                     // The component is added once and fills the Image; later frames copy whatever
                     // sprite it has set.
-                    script = gameObject.AddComponent<Avatar>();
-                    script.avatar = Avatar;
+                    googleAvatar = gameObject.AddComponent<Avatar>();
+                    googleAvatar.avatar = Avatar;
                 }
                 else
                 {

@@ -28,11 +28,10 @@ public class DotSlider : MonoBehaviour
         int height = (int)handle.rect.height;
         // Dots are handle-sized with gaps of 0.75 of a handle: 3 dots of width 20 give 60 + 30 =
         // 90.
-        float wide = width * dots + 0.75f * width * (dots - 1);
-        int tall = (int)sliderRect.rect.height;
+        float totalWidth = width * dots + 0.75f * width * (dots - 1);
 
         // ensure that the slider is wide enough to contain all of the dots
-        sliderRect.sizeDelta = new Vector2(wide, sliderRect.sizeDelta.y);
+        sliderRect.sizeDelta = new Vector2(totalWidth, sliderRect.sizeDelta.y);
         for (int i = 0; i < dots; i++)
         {
             GameObject spawned = Instantiate(dotPrefab);
@@ -45,7 +44,7 @@ public class DotSlider : MonoBehaviour
             spawnedRect.anchorMin = Vector2.zero;
             // Spreads dots evenly so the last one ends at the right edge; a single dot sits at 0
             // to avoid dividing by zero.
-            float x = dots > 1 ? i * (wide - width) / (dots - 1) : 0f;
+            float x = dots > 1 ? i * (totalWidth - width) / (dots - 1) : 0f;
             spawnedRect.anchoredPosition = new Vector2(x, height);
             spawnedRect.sizeDelta = new Vector2(width, height);
             // Reset after SetParent, which can leave the scale changed by the parent.

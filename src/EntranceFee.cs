@@ -8,7 +8,7 @@ public class EntranceFee : MonoBehaviour {
 	public bool canCharge;
 	public Button payToUseButton;
 	int fee;
-	Button blah;
+	Button childButton;
 	public GameObject cover;
 
 	void OnEnable () {
@@ -19,7 +19,7 @@ public class EntranceFee : MonoBehaviour {
 				cover.GetComponent<RectTransform> ().SetSizeWithCurrentAnchors (RectTransform.Axis.Horizontal, payToUseButton.GetComponent<RectTransform> ().rect.width);
 				cover.GetComponent<RectTransform> ().SetSizeWithCurrentAnchors (RectTransform.Axis.Vertical, payToUseButton.GetComponent<RectTransform> ().rect.height);
 			}
-			blah = GetComponentInChildren<Button>();
+			childButton = GetComponentInChildren<Button>();
 		}
 		MultiplayerManager.instance.fee = this;
 		// The fee and canCharge hold as soon as it shows, before its first Update.
@@ -67,7 +67,7 @@ public class EntranceFee : MonoBehaviour {
 	public void OnPointerUp () {
 		if (payToUseButton) {
 			payToUseButton.gameObject.GetComponent<Image> ().color = payToUseButton.colors.normalColor;
-			payToUseButton.spriteState = blah.spriteState;
+			payToUseButton.spriteState = childButton.spriteState;
 		}
 	}
 

@@ -6,10 +6,10 @@ public class FOGBallPivotController : MonoBehaviour {
 	[SerializeField]
    private FOGCircularSlider circularSlider;
    public float radius = 0.75f;
-   private Vector3 strPosition = Vector3.zero;
+   private Vector3 startPosition = Vector3.zero;
 	
 	void Start () {
-	   strPosition = transform.position;
+	   startPosition = transform.position;
 	   radius *= circularSlider.radius;
 	}
 	

@@ -11,7 +11,7 @@ public class FOGCircularSlider : MonoBehaviour , IPointerDownHandler,IPointerUpH
    public float displacementZ = 0;
    public float displacementX = 0;
 
-   Vector3? strPosition = null;
+   Vector3? centrePosition = null;
    RectTransform myRT;
    protected FOGAnimation[] animations;
 	bool isSelected = false;
@@ -21,7 +21,7 @@ public class FOGCircularSlider : MonoBehaviour , IPointerDownHandler,IPointerUpH
 	public bool turnBased = false;
 
     void Update() {
-       strPosition = transform.position;
+       centrePosition = transform.position;
        if(animations != null) {
           foreach(FOGAnimation anim in animations) {
              if(anim.CurrentTransform != anim.From) {
@@ -78,9 +78,9 @@ public class FOGCircularSlider : MonoBehaviour , IPointerDownHandler,IPointerUpH
 
         MultiplayerManager.instance.canRotateCue = false;
 		MultiplayerManager.instance.canControlCue = false;
-	    Vector3 displacement = (Vector3)ped.position - strPosition.Value;
+	    Vector3 displacement = (Vector3)ped.position - centrePosition.Value;
 	    displacement = Vector3.ClampMagnitude(displacement,radius*Mathf.Max(myRT.localScale.x,myRT.localScale.y));
-		touch.position = strPosition.Value + displacement;
+		touch.position = centrePosition.Value + displacement;
 		
 		displacementX = Mathf.Clamp(1f/(radius*Mathf.Max(myRT.localScale.x,myRT.localScale.y)) * displacement.x,-1,1);
 		displacementZ = Mathf.Clamp(1f/(radius*Mathf.Max(myRT.localScale.x,myRT.localScale.y)) * displacement.y,-1,1);
@@ -90,7 +90,7 @@ public class FOGCircularSlider : MonoBehaviour , IPointerDownHandler,IPointerUpH
 	}
 
     public void Reset() {
-       strPosition = transform.position;
-		   touch.position = strPosition.Value;
+       centrePosition = transform.position;
+		   touch.position = centrePosition.Value;
     }
 }

@@ -117,9 +117,9 @@ public class FOGGame : MonoBehaviour {
         if (table) {
             // Loads the felt name plus "." and the lowercased table ID, or the bare name when the
             // ID is empty.
-            var maybeMyMaterial = Resources.Load<Material>(felt + (table.tableID != string.Empty ? "." + table.tableID.ToLower() : string.Empty));
+            var maybeFeltMaterial = Resources.Load<Material>(felt + (table.tableID != string.Empty ? "." + table.tableID.ToLower() : string.Empty));
             var maybeTrimMaterial = Resources.Load<Material>(trim + (table.tableID != string.Empty ? "." + table.tableID.ToLower() : string.Empty));
-            table.Skin(maybeMyMaterial, maybeTrimMaterial);
+            table.Skin(maybeFeltMaterial, maybeTrimMaterial);
         }
     }
 
@@ -185,14 +185,14 @@ public class FOGGame : MonoBehaviour {
 
         // The prefab's world position is kept as the local offset under CueParent.
         if (CuePrefab && CueParent) {
-            var myInstance = Instantiate(CuePrefab);
-            var myPosition = myInstance.transform.position;
+            var cueInstance = Instantiate(CuePrefab);
+            var cuePosition = cueInstance.transform.position;
             // The name must be "Cue" so the GameObject.Find lookup for RealCue further down finds
             // this instance. It has to be created before that lookup.
-            myInstance.name = "Cue";
-            myInstance.transform.SetParent(CueParent);
-            myInstance.transform.localPosition = myPosition;
-            myInstance.transform.localRotation = Quaternion.Euler(Vector3.zero);
+            cueInstance.name = "Cue";
+            cueInstance.transform.SetParent(CueParent);
+            cueInstance.transform.localPosition = cuePosition;
+            cueInstance.transform.localRotation = Quaternion.Euler(Vector3.zero);
 
             //We're gonna set the cue skin elsewhere, in ALL CONDITIONS
         }
@@ -403,17 +403,17 @@ public class FOGGame : MonoBehaviour {
     public InGameScreen inGameUI;
 
     public bool PracticeCheck() {
-        int cueBalls = 0;
+        int ballsOnTable = 0;
         bool practiceFinished = false;
 
         try {
             var balls = FindObjectsOfType<BallController>();
             foreach(var ball in balls) {
-                if (!ball.ballIsOut) cueBalls++;
+                if (!ball.ballIsOut) ballsOnTable++;
             }
 
             // The practice run ends when at most one ball, the cue ball, is still on the table.
-            if (cueBalls <= 1) {
+            if (ballsOnTable <= 1) {
                 practiceFinished = true;
             }
             else {

@@ -137,12 +137,12 @@ public class FOGGameManager : MonoBehaviour {
 		MultiplayerManager.instance.canControlCue = server.isMyQueue;
 	}
 
-	void Foul(string text) {
-		Debug.Log("Foul: " + text);
+	void Foul(string reason) {
+		Debug.Log("Foul: " + reason);
 		needToChangeQueue = true;
 		needToForceChangeQueue = true;
 		setMoveInTable = true;
-		gameInfoErrorText = text;
+		gameInfoErrorText = reason;
 	}
 
 	// The cue ball goes back on the table, to be placed by the player whose turn it is.

@@ -322,14 +322,14 @@ public class GameOverScreen : MonoBehaviour {
             redWin.OnWin(!ServerController.serverController.isMyQueue);
             // An existing UpdateAvatar is reused, so showing the screen again does not stack
             // components.
-            var av1 = blueWin.GetComponent<UpdateAvatar>();
-            if (!av1) av1 = blueWin.gameObject.AddComponent<UpdateAvatar>();
-            av1.local = true;
-            av1.avatar = blueWin.me;
-            var av2 = redWin.GetComponent<UpdateAvatar>();
-            if (!av2) av2 = redWin.gameObject.AddComponent<UpdateAvatar>();
-            av2.local = false;
-            av2.avatar = redWin.me;
+            var localAvatar = blueWin.GetComponent<UpdateAvatar>();
+            if (!localAvatar) localAvatar = blueWin.gameObject.AddComponent<UpdateAvatar>();
+            localAvatar.local = true;
+            localAvatar.avatar = blueWin.me;
+            var opponentAvatar = redWin.GetComponent<UpdateAvatar>();
+            if (!opponentAvatar) opponentAvatar = redWin.gameObject.AddComponent<UpdateAvatar>();
+            opponentAvatar.local = false;
+            opponentAvatar.avatar = redWin.me;
         }
         else
         {            
@@ -338,14 +338,14 @@ public class GameOverScreen : MonoBehaviour {
             blueWin.OnWin(!ServerController.serverController.isMyQueue);
             redWin.OnWin(ServerController.serverController.isMyQueue);
 
-            var av1 = redWin.GetComponent<UpdateAvatar>();
-            if (!av1) av1 = redWin.gameObject.AddComponent<UpdateAvatar>();
-            av1.local = true;
-            av1.avatar = redWin.me;
-            var av2 = blueWin.GetComponent<UpdateAvatar>();
-            if (!av2) av2 = blueWin.gameObject.AddComponent<UpdateAvatar>();
-            av2.local = false;
-            av2.avatar = blueWin.me;
+            var localAvatar = redWin.GetComponent<UpdateAvatar>();
+            if (!localAvatar) localAvatar = redWin.gameObject.AddComponent<UpdateAvatar>();
+            localAvatar.local = true;
+            localAvatar.avatar = redWin.me;
+            var opponentAvatar = blueWin.GetComponent<UpdateAvatar>();
+            if (!opponentAvatar) opponentAvatar = blueWin.gameObject.AddComponent<UpdateAvatar>();
+            opponentAvatar.local = false;
+            opponentAvatar.avatar = blueWin.me;
         }
 
     }

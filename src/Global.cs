@@ -263,24 +263,24 @@ public class Global : MonoBehaviour
 		FieldInfo	gameIdField = typeof(MoreGamers).GetField("m_moreGamersGameID", BindingFlags.NonPublic | BindingFlags.Instance);
 		gameIdField.SetValue(Singleton<MoreGamers>.Instance, MoreGamersID);
 		
-		FieldInfo	f2 = typeof(MoreGamers).GetField("m_store", BindingFlags.NonPublic | BindingFlags.Instance);
+		FieldInfo	storeField = typeof(MoreGamers).GetField("m_store", BindingFlags.NonPublic | BindingFlags.Instance);
 		if (SystemInfo.deviceModel.Contains("Amazon"))
-			f2.SetValue(Singleton<MoreGamers>.Instance, (object) Enums.Platform.Amazon);
+			storeField.SetValue(Singleton<MoreGamers>.Instance, Enums.Platform.Amazon);
 		else
 		{
 			switch(Application.platform)
 			{
 			case RuntimePlatform.Android:
-				f2.SetValue(Singleton<MoreGamers>.Instance, (object) Enums.Platform.GooglePlay);
+				storeField.SetValue(Singleton<MoreGamers>.Instance, Enums.Platform.GooglePlay);
 				break;
 			case RuntimePlatform.IPhonePlayer:
-				f2.SetValue(Singleton<MoreGamers>.Instance, (object) Enums.Platform.AppleAppStore);
+				storeField.SetValue(Singleton<MoreGamers>.Instance, Enums.Platform.AppleAppStore);
 				break;
 			case RuntimePlatform.WP8Player:
-				f2.SetValue(Singleton<MoreGamers>.Instance, (object) Enums.Platform.WP8);
+				storeField.SetValue(Singleton<MoreGamers>.Instance, Enums.Platform.WP8);
 				break;
 			default:
-				f2.SetValue(Singleton<MoreGamers>.Instance, (object) Enums.Platform.WindowsDesktop);
+				storeField.SetValue(Singleton<MoreGamers>.Instance, Enums.Platform.WindowsDesktop);
 				break;
 			}
 		}
@@ -334,31 +334,31 @@ public class Global : MonoBehaviour
 		
 		Color	ncol	=	style.normal.textColor;
 		style.normal.textColor	=	borderColour;
-		int	s	=	style.fontSize;
+		int	oldFontSize	=	style.fontSize;
 		style.fontSize	=	Mathf.CeilToInt(style.fontSize*aspect);
-		int	b	=	Mathf.CeilToInt(borderThickness*aspect);
+		int	scaledThickness	=	Mathf.CeilToInt(borderThickness*aspect);
 		
 		Rect	rect1	=	new Rect(labelRect);
-		rect1.xMin	+=	b;
+		rect1.xMin	+=	scaledThickness;
 		GUI.Label(rect1, label, style);
 		
 		Rect	rect2	=	new Rect(labelRect);
-		rect2.xMin	-=	b;
+		rect2.xMin	-=	scaledThickness;
 		GUI.Label(rect2, label, style);
 		
 		Rect	rect3	=	new Rect(labelRect);
-		rect3.yMin	+=	b;
+		rect3.yMin	+=	scaledThickness;
 		GUI.Label(rect3, label, style);
 		
 		Rect	rect4	=	new Rect(labelRect);
-		rect4.yMin	-=	b;
+		rect4.yMin	-=	scaledThickness;
 		GUI.Label(rect4, label, style);
 		
 		style.normal.textColor	=	ncol;
 		
 		GUI.Label(labelRect, label, style);
 		
-		style.fontSize = s;
+		style.fontSize = oldFontSize;
 	}	
 	
 	//	APP STORE LINKS
@@ -415,10 +415,10 @@ public class Global : MonoBehaviour
 		//	INLAY
 		if (myInstance.adBorder)
 		{
-			float	a	=	r.width / myInstance.defaultAd.width;
-			int	b	=	(int)(myInstance.adBorderThickness * a);
-			Rect	r2	=	new Rect(r.xMin - b, r.yMin - b, r.width + 2*b, r.height + 2*b);
-			GUI.DrawTexture(r2, myInstance.adBorder);
+			float	scale	=	r.width / myInstance.defaultAd.width;
+			int	border	=	(int)(myInstance.adBorderThickness * scale);
+			Rect	borderRect	=	new Rect(r.xMin - border, r.yMin - border, r.width + 2*border, r.height + 2*border);
+			GUI.DrawTexture(borderRect, myInstance.adBorder);
 		}
 	}
 	
@@ -434,10 +434,10 @@ public class Global : MonoBehaviour
 		
 		if (myInstance.adBorder)
 		{
-			float	a	=	r.width / myInstance.defaultAd.width;
-			int	b	=	(int)(myInstance.adBorderThickness * a);
-			Rect	r2	=	new Rect(r.xMin - b, r.yMin - b, r.width + 2*b, r.height + 2*b);
-			GUI.DrawTexture(r2, myInstance.adBorder);
+			float	scale	=	r.width / myInstance.defaultAd.width;
+			int	border	=	(int)(myInstance.adBorderThickness * scale);
+			Rect	borderRect	=	new Rect(r.xMin - border, r.yMin - border, r.width + 2*border, r.height + 2*border);
+			GUI.DrawTexture(borderRect, myInstance.adBorder);
 		}
 		
 		if (!hasBeenShownBefore)

@@ -3,12 +3,12 @@ using UnityEngine;
 public class KeepBallOnTable : MonoBehaviour {
 
 	public Renderer TableBoundsMesh;
-	private Bounds Table;
+	private Bounds tableBounds;
 
 	// Use this for initialization
 	void Start () {
 		// The table bounds are captured once, so moving the table later is not tracked.
-		Table = TableBoundsMesh.bounds;
+		tableBounds = TableBoundsMesh.bounds;
 	}
 	
 	// Update is called once per frame
@@ -20,13 +20,11 @@ public class KeepBallOnTable : MonoBehaviour {
 				continue;
 			}
 			Bounds ball = ballController.gameObject.GetComponent<Renderer>().bounds;
-			Vector3 left = ball.min;
-			Vector3 right = new Vector3(ball.max.x, ball.min.y, ball.max.z);
 			// Only x and z are checked. Height is ignored, so a ball above the table still counts
 			// as on it.
-			bool ow = ball.min.x >= Table.min.x && ball.min.z >= Table.min.z;
-			bool ey = ball.max.x <= Table.max.x && ball.max.z <= Table.max.z;
-			if (!ow || !ey)
+			bool minInside = ball.min.x >= tableBounds.min.x && ball.min.z >= tableBounds.min.z;
+			bool maxInside = ball.max.x <= tableBounds.max.x && ball.max.z <= tableBounds.max.z;
+			if (!minInside || !maxInside)
 			{
 				Debug.Log ("Ball "+ballController.id+" is not on the table!");
 				// Sends the ball back to its initial position and stops its movement.

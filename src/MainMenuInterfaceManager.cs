@@ -549,8 +549,8 @@ public class MainMenuInterfaceManager : MonoBehaviour
 		Debug.Log ("I am " + myName);
 		PlayerStats.playerName = myName;
 
-		foreach(var fog in AnimationsOnStart) {
-			fog.enabled = true;
+		foreach(var anim in AnimationsOnStart) {
+			anim.enabled = true;
 		}
 
 		Debug.Log("Authenticating");

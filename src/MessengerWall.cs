@@ -31,7 +31,7 @@ public class MessengerWall : MonoBehaviour
         animationStart = Time.time;
     }
 
-    private void TriggerTrigger()
+    private void ToggleTriggerButton()
     {
         Button btn = triggerButton.GetComponent<Button>();
         Image img = triggerButton.GetComponent<Image>();
@@ -69,14 +69,14 @@ public class MessengerWall : MonoBehaviour
         {
             // Filled from the last message backwards, so row 0 at the bottom holds the last
             // messages.
-            int ii = messages.Length - i - 1;
-            GameObject obj = (GameObject)Instantiate(messagePrefab);
-            RectTransform rt = obj.GetComponent<RectTransform>();
-            obj.transform.SetParent(scrollWanted ? scroller : gameObject.transform);
+            int messageIndex = messages.Length - i - 1;
+            GameObject messageObject = Instantiate(messagePrefab);
+            RectTransform rt = messageObject.GetComponent<RectTransform>();
+            messageObject.transform.SetParent(scrollWanted ? scroller : gameObject.transform);
             // A blank message shows its 1-based position instead.
-            string nombre = (messages[ii] != String.Empty ? messages[ii] : (ii + 1).ToString());
-            obj.GetComponentInChildren<Text>().text = nombre;
-            obj.name = nombre;
+            string label = (messages[messageIndex] != String.Empty ? messages[messageIndex] : (messageIndex + 1).ToString());
+            messageObject.GetComponentInChildren<Text>().text = label;
+            messageObject.name = label;
             rt.pivot = new Vector2(0, 0);
             rt.anchorMax = new Vector2(0,0);
             rt.anchorMin = new Vector2(0, 0);
@@ -138,7 +138,7 @@ public class MessengerWall : MonoBehaviour
 
     void OnFOGAnimationClose()
     {
-        TriggerTrigger();
+        ToggleTriggerButton();
     }
 
     private void LoadChatPacks()
@@ -148,10 +148,10 @@ public class MessengerWall : MonoBehaviour
         List<string> boughtChatMessages = new List<string>(messages);
         foreach(var resName in boughtChatPacks)
         {
-            TextAsset ta = (TextAsset)Resources.Load<TextAsset>(resName);
+            TextAsset pack = Resources.Load<TextAsset>(resName);
             // Each non-empty line of a bought pack becomes one extra message after the built-in
             // ones.
-            string[] lines = ta.text.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
+            string[] lines = pack.text.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
             boughtChatMessages.AddRange(lines);
         }
         messages = boughtChatMessages.ToArray();

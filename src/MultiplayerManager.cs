@@ -280,10 +280,10 @@ public class MultiplayerManager : MonoBehaviour {
 		SpectatorData.Add("EQUIP FELT", PlayerStats.equippedFelt);
 		SpectatorData.Add("EQUIP FRAME", PlayerStats.equippedTrim);
 		SpectatorData.Add("Avatar dimensions", new Vector2(ChooseYourAvatar.AVATAR.texture.width, ChooseYourAvatar.AVATAR.texture.height));
-		Texture2D tmp = new Texture2D(ChooseYourAvatar.AVATAR.texture.width, ChooseYourAvatar.AVATAR.texture.height);
-		tmp.SetPixels(ChooseYourAvatar.AVATAR.texture.GetPixels());
-		tmp.Apply();
-		SpectatorData.Add("Avatar bytes", tmp.EncodeToPNG());
+		Texture2D avatarCopy = new Texture2D(ChooseYourAvatar.AVATAR.texture.width, ChooseYourAvatar.AVATAR.texture.height);
+		avatarCopy.SetPixels(ChooseYourAvatar.AVATAR.texture.GetPixels());
+		avatarCopy.Apply();
+		SpectatorData.Add("Avatar bytes", avatarCopy.EncodeToPNG());
 
 		GetComponent<PhotonView>().RPC("PlayerStatsReceived", PhotonTargets.Others, SpectatorData);
 	}

@@ -96,11 +96,11 @@ public class NewLobby : MonoBehaviour {
 	{
 		for (int i=0; i<stepToggles.Length; i++)
 		{
-			Color temp = stepTexts[i].color;
+			Color textColor = stepTexts[i].color;
 			Outline outline = stepTexts[i].GetComponent<Outline>();
 			if (stepToggles[i].isOn)
 			{
-				temp.a = 1;
+				textColor.a = 1;
 				outline.enabled = true;
 
 				foreach (Graphic g in stepToggles[i].GetComponentsInChildren<Graphic>())
@@ -112,7 +112,7 @@ public class NewLobby : MonoBehaviour {
 			}
 			else
 			{
-				temp.a = 0.5f;
+				textColor.a = 0.5f;
 				outline.enabled = false;
 				foreach (Graphic g in stepToggles[i].GetComponentsInChildren<Graphic>())
 				{
@@ -121,7 +121,7 @@ public class NewLobby : MonoBehaviour {
 					g.color = c;
 				}
 			}
-			stepTexts[i].color = temp;
+			stepTexts[i].color = textColor;
 		}
 	}
 
@@ -163,15 +163,15 @@ public class NewLobby : MonoBehaviour {
 		float start = Time.time;
 		while (true)
 		{
-			string text = stepTexts[0].text.Split('.')[0];
+			string label = stepTexts[0].text.Split('.')[0];
 			// This is the fractional part of the elapsed seconds divided by 0.3, which gives 0 to
 			// 3 dots. For example, 1.75 s gives a fraction of 0.75, so 2 dots.
 			int numberOfDots = (int)(((Time.time - start) - (int)(Time.time - start)) / 0.3f);
 			for (int i=0; i<numberOfDots; i++)
 			{
-				text += ".";
+				label += ".";
 			}
-			stepTexts[0].text = text;
+			stepTexts[0].text = label;
 			yield return null;
 		}
 	}
@@ -189,13 +189,13 @@ public class NewLobby : MonoBehaviour {
 		float start = Time.time;
 		while (Time.time-start < 1)
 		{
-			string text = stepTexts[1].text.Split('.')[0];
+			string label = stepTexts[1].text.Split('.')[0];
 			int numberOfDots = (int)(((Time.time - start) - (int)(Time.time - start)) / 0.3f);
 			for (int i=0; i<numberOfDots; i++)
 			{
-				text += ".";
+				label += ".";
 			}
-			stepTexts[1].text = text;
+			stepTexts[1].text = label;
 			yield return null;
 		}
 		Step3();
@@ -214,13 +214,13 @@ public class NewLobby : MonoBehaviour {
 		float start = Time.time;
 		while (Time.time-start < 2)
 		{
-			string text = stepTexts[2].text.Split('.')[0];
+			string label = stepTexts[2].text.Split('.')[0];
 			int numberOfDots = (int)(((Time.time - start) - (int)(Time.time - start)) / 0.3f);
 			for (int i=0; i<numberOfDots; i++)
 			{
-				text += ".";
+				label += ".";
 			}
-			stepTexts[2].text = text;
+			stepTexts[2].text = label;
 			yield return null;
 		}
 		Step4();
@@ -241,13 +241,13 @@ public class NewLobby : MonoBehaviour {
 		float start = Time.time;
 		while (Time.time-start < 1)
 		{
-			string text = stepTexts[3].text.Split('.')[0];
+			string label = stepTexts[3].text.Split('.')[0];
 			int numberOfDots = (int)(((Time.time - start) - (int)(Time.time - start)) / 0.3f);
 			for (int i=0; i<numberOfDots; i++)
 			{
-				text += ".";
+				label += ".";
 			}
-			stepTexts[3].text = text;
+			stepTexts[3].text = label;
 			yield return null;
 		}
 		try

@@ -65,15 +65,15 @@ public class SoundManager : MonoBehaviour
 	
 	/// <summary>Plays a random clip from the given set on the voice source.
 	/// </summary>
-	public static void PlayVoice (AudioClip[] tempClip)
+	public static void PlayVoice (AudioClip[] clips)
 	{
 		// The int overload of Random.Range excludes its upper end, so the index is always valid.
-		VoiceAudioSource.PlayOneShot (tempClip [UnityEngine.Random.Range (0, tempClip.Length)]);
+		VoiceAudioSource.PlayOneShot (clips [UnityEngine.Random.Range (0, clips.Length)]);
 	}
 	
 
-	public static void PlaySound (AudioClip[] tempClip)
+	public static void PlaySound (AudioClip[] clips)
 	{
-		SFXAudioSource.PlayOneShot (tempClip [UnityEngine.Random.Range (0, tempClip.Length)]);
+		SFXAudioSource.PlayOneShot (clips [UnityEngine.Random.Range (0, clips.Length)]);
 	}
 }
